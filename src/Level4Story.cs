@@ -46,8 +46,7 @@ public class Level4Story : LevelStoryBase {
         _datas.RemoveAt(0);
 
         CheckRoleAnimation(data);
-        // RIGHT maps to false for the text side.
-        var dir = _direction[0] == DD.RIGHT ? false : true;
+        var dir = _direction[0] == DD.LEFT ? false : true;
         _direction.RemoveAt(0);
 
         // 1-based position of the current line, e.g. 3 total with 2 left gives 1.

@@ -28,7 +28,6 @@ public class MagicBottle : MonoBehaviour
             _diplayIndex = displayIndex;
             gameObject.name = "MagicBottle" + (displayIndex + 1);
             ChangeSlotsDisplay(displayIndex);
-            Destroy(gameObject);
         }
     }
 

@@ -288,6 +288,10 @@ public class WashGameViewController : BaseView {
         pop.Show("Delete it?", 
             (obj) =>
             {
+                if (!obj)
+                {
+                    return;
+                }
                  oldMouse.gameObject.SetActive(true);
                 // Display index -1 clears the lipstick, liner and shadow slots, while the brow
                 // returns to index 0.

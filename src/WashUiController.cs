@@ -365,6 +365,11 @@ public class WashUIController : MonoBehaviour
         BasePopUp.Show<MakeJuicePopupController>("MakeJuicePopup", startPos);
     }
 
+    public void ShowHairPopup(Transform startPos)
+    {
+        BasePopUp.Show<HairPopupController>("HairPopup", startPos);
+    }
+
     public void ShowProgressPopup(Transform btn)
     {
         BasePopUp.Show<CheckListPopup>("MakeupChecklistPopup", btn);

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+using static Host;
+
+// Prefabs that many pages open.
+static class CommonPrefabs
+{
+    public static void Prefabs()
+    {
+        Add<PelriVik.Loading>(Prefab("Loading", typeof(RectTransform), typeof(Canvas)));
+        Prefab("BlockLayer2", typeof(RectTransform), typeof(Image));
+
+        ConfirmPopUpController confirm = Popup<ConfirmPopUpController>("ConfirmPopUp");
+        confirm.txtInfo = UI("txtInfo", confirm.container, typeof(Text)).GetComponent<Text>();
+        Btn("Yes", confirm.container, confirm.OnYes);
+        Btn("No", confirm.container, confirm.OnNo);
+
+        IapPopUp iap = Popup<IapPopUp>("IapPopUp");
+        iap.txtInfo = UI("txtInfo", iap.container, typeof(Text)).GetComponent<Text>();
+        Btn("Buy", iap.container, iap.OnClickBuy);
+        Btn("Close", iap.container, iap.OnClickClose);
+    }
+}

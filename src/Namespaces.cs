@@ -1,0 +1,5 @@
+namespace Spine.Unity { }
+namespace DevolverDigital.Localization { }
+namespace DevolverDigital.SmallFry { }
+namespace FilmColorGrading { }
+namespace MyGUI { }

@@ -1,0 +1,52 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// A touchable element that shrinks a little while pressed: onTouchDown on press, onTouchClick on
+/// a tap.
+/// </summary>
+public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+{
+    public UnityEvent onTouchDown = new UnityEvent();
+    public UnityEvent onTouchClick = new UnityEvent();
+
+    private Vector3 _scale;
+    private bool _pressed;
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        _pressed = true;
+        _scale = transform.localScale;
+        transform.DOScale(_scale * 0.9f, 0.1f);
+        if (!IsLocked())
+        {
+            onTouchDown.Invoke();
+        }
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        if (!_pressed)
+        {
+            return;
+        }
+        _pressed = false;
+        transform.DOScale(_scale, 0.1f);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (!IsLocked())
+        {
+            onTouchClick.Invoke();
+        }
+    }
+
+    private bool IsLocked()
+    {
+        BaseTool lockTool = GetComponent<BaseTool>();
+        return lockTool != null && lockTool.IsLocked;
+    }
+}

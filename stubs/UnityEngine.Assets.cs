@@ -1,0 +1,339 @@
+// Stand-in for the Unity engine (UnityEngine): plain replacement so the game's scripts run on this machine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        static string folder;
+
+        public static string Folder
+        {
+            get { return folder ?? (folder = FindFolder()); }
+            set { folder = value; }
+        }
+
+        static string FindFolder()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    string p = Path.Combine(d.FullName, "src", "Resources");
+                    if (Directory.Exists(p))
+                    {
+                        return p;
+                    }
+                }
+            }
+            return Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources");
+        }
+
+        public static void Register(string path, Object asset) => assets[path] = asset;
+
+        internal static void Clear() => assets.Clear();
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path, Type type)
+        {
+            if (assets.TryGetValue(path, out Object a) && a)
+            {
+                if (type.IsInstanceOfType(a))
+                {
+                    return a;
+                }
+                if (a is GameObject g && typeof(Component).IsAssignableFrom(type))
+                {
+                    return g.GetComponent(type);
+                }
+                return null;
+            }
+            Object made = null;
+            if (type == typeof(TextAsset))
+            {
+                string dir = Path.Combine(Folder, Path.GetDirectoryName(path) ?? "");
+                string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
+                if (file != null)
+                {
+                    made = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                }
+            }
+            else if (type == typeof(AudioClip))
+            {
+                made = AudioClip.Create(path, 44100, 1, 44100, false);
+            }
+            else if (type == typeof(Sprite))
+            {
+                made = Sprite.Create(new Texture2D(100, 100) { name = Path.GetFileName(path) }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
+                made.name = Path.GetFileName(path);
+            }
+            else if (type == typeof(Texture2D) || type == typeof(Texture))
+            {
+                made = new Texture2D(100, 100) { name = Path.GetFileName(path) };
+            }
+            if (made != null)
+            {
+                assets[path] = made;
+            }
+            return made;
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
+
+        public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string prefix = path.TrimEnd('/') + "/";
+            return assets.Where(p => (p.Key == path || p.Key.StartsWith(prefix) || path == "") && p.Value)
+                .Select(p => p.Value is GameObject g && typeof(Component).IsAssignableFrom(typeof(T)) ? g.GetComponent<T>() : p.Value as T)
+                .Where(x => x != null).ToArray();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public class TextAsset : Object
+    {
+        byte[] data;
+
+        public TextAsset(string text)
+        {
+            data = Encoding.UTF8.GetBytes(text);
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            data = bytes;
+        }
+
+        public byte[] bytes => data;
+        public string text => new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
+        public override string ToString() => text;
+    }
+
+    public enum TextureWrapMode
+    {
+        Repeat,
+        Clamp
+    }
+
+    public enum FilterMode
+    {
+        Point,
+        Bilinear,
+        Trilinear
+    }
+
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5
+    }
+
+    public enum SpriteMeshType
+    {
+        FullRect,
+        Tight
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public TextureWrapMode wrapMode;
+        public FilterMode filterMode = FilterMode.Bilinear;
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+        int w;
+        int h;
+
+        public Texture2D(int width, int height)
+        {
+            Resize(width, height);
+        }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
+        {
+        }
+
+        void Resize(int width, int height)
+        {
+            w = width;
+            h = height;
+            pixels = new Color[width * height];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                pixels[i] = Color.white;
+            }
+        }
+
+        public override int width
+        {
+            get { return w; }
+            set { }
+        }
+
+        public override int height
+        {
+            get { return h; }
+            set { }
+        }
+
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
+            {
+                return false;
+            }
+            Resize(BigEndian(data, 16), BigEndian(data, 20));
+            return true;
+        }
+
+        static int BigEndian(byte[] d, int i) => (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3];
+
+        public Color GetPixel(int x, int y)
+        {
+            x = Mathf.Clamp(x, 0, w - 1);
+            y = Mathf.Clamp(y, 0, h - 1);
+            return pixels[y * w + x];
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < w && y < h)
+            {
+                pixels[y * w + x] = color;
+            }
+        }
+
+        public Color[] GetPixels() => (Color[])pixels.Clone();
+
+        public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
+
+        public Color32[] GetPixels32() => pixels.Select(c => (Color32)c).ToArray();
+
+        public void SetPixels32(Color32[] colors) => SetPixels(colors.Select(c => (Color)c).ToArray());
+
+        public void Apply()
+        {
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+        public Bounds bounds => new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit);
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        Dictionary<string, object> props = new Dictionary<string, object>();
+
+        public Material(Shader shader)
+        {
+        }
+
+        public Material(Material source)
+        {
+            props = new Dictionary<string, object>(source.props);
+        }
+
+        public Color color
+        {
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
+        }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public Color GetColor(string name) => props.TryGetValue(name, out object v) ? (Color)v : Color.white;
+        public void SetColor(string name, Color value) => props[name] = value;
+        public float GetFloat(string name) => props.TryGetValue(name, out object v) ? (float)v : 0;
+        public void SetFloat(string name, float value) => props[name] = value;
+        public Texture GetTexture(string name) => props.TryGetValue(name, out object v) ? (Texture)v : null;
+        public void SetTexture(string name, Texture value) => props[name] = value;
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        byte[] data;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            string path = url.StartsWith("file://") ? url.Substring(7) : url;
+            if (File.Exists(path))
+            {
+                data = File.ReadAllBytes(path);
+            }
+            else
+            {
+                error = "Couldn't open file " + path;
+            }
+        }
+
+        public string url { get; private set; }
+        public string error { get; private set; }
+        public bool isDone => true;
+        public float progress => 1;
+        public override bool keepWaiting => false;
+        public byte[] bytes => data ?? new byte[0];
+        public string text => Encoding.UTF8.GetString(bytes);
+
+        public Texture2D texture
+        {
+            get
+            {
+                Texture2D t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
+
+        public Texture2D textureNonReadable => texture;
+
+        public void Dispose()
+        {
+        }
+    }
+}

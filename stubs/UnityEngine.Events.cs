@@ -1,0 +1,111 @@
+// Stand-in for the Unity engine (UnityEngine.Events): plain replacement so the game's scripts run on this machine.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public enum UnityEventCallState
+    {
+        Off = 0,
+        EditorAndRuntime = 1,
+        RuntimeOnly = 2
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        internal class Persistent
+        {
+            public Delegate call;
+            public UnityEventCallState state = UnityEventCallState.RuntimeOnly;
+        }
+
+        internal List<Persistent> persistent = new List<Persistent>();
+        internal List<Delegate> runtime = new List<Delegate>();
+
+        public int GetPersistentEventCount() => persistent.Count;
+
+        public Object GetPersistentTarget(int index) => persistent[index].call.Target as Object;
+
+        public string GetPersistentMethodName(int index) => persistent[index].call.Method.Name;
+
+        public void SetPersistentListenerState(int index, UnityEventCallState state) => persistent[index].state = state;
+
+        public void RemoveAllListeners() => runtime.Clear();
+
+        internal void AddPersistent(Delegate call) => persistent.Add(new Persistent { call = call });
+
+        internal UnityEventBase Clone(Dictionary<object, object> map)
+        {
+            UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            copy.persistent = new List<Persistent>();
+            copy.runtime = new List<Delegate>();
+            foreach (Persistent p in persistent)
+            {
+                Delegate call = p.call;
+                if (call.Target is Object t && map.TryGetValue(t, out object mapped))
+                {
+                    call = Delegate.CreateDelegate(call.GetType(), mapped, call.Method);
+                }
+                copy.persistent.Add(new Persistent { call = call, state = p.state });
+            }
+            return copy;
+        }
+
+        internal void InvokeAll(object[] args)
+        {
+            List<Delegate> calls = new List<Delegate>();
+            foreach (Persistent p in persistent)
+            {
+                if (p.state != UnityEventCallState.Off && (!(p.call.Target is Object o) || o))
+                {
+                    calls.Add(p.call);
+                }
+            }
+            calls.AddRange(runtime);
+            foreach (Delegate d in calls)
+            {
+                try
+                {
+                    d.DynamicInvoke(args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => runtime.Add(call);
+        public void RemoveListener(UnityAction call) => runtime.Remove(call);
+        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
+        public void Invoke() => InvokeAll(new object[0]);
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => runtime.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
+        public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
+        public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => runtime.Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => runtime.Remove(call);
+        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
+        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(new object[] { arg0, arg1 });
+    }
+}
