@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Events): plain replacement so the game's scripts run on this machine.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Events
@@ -23,6 +24,7 @@ namespace UnityEngine.Events
         {
             public Delegate call;
             public UnityEventCallState state = UnityEventCallState.RuntimeOnly;
+            public object[] argument;
         }
 
         internal List<Persistent> persistent = new List<Persistent>();
@@ -52,27 +54,28 @@ namespace UnityEngine.Events
                 {
                     call = Delegate.CreateDelegate(call.GetType(), mapped, call.Method);
                 }
-                copy.persistent.Add(new Persistent { call = call, state = p.state });
+                object[] argument = p.argument == null ? null : new[] { p.argument[0] is Object a && map.TryGetValue(a, out object m) ? m : p.argument[0] };
+                copy.persistent.Add(new Persistent { call = call, state = p.state, argument = argument });
             }
             return copy;
         }
 
         internal void InvokeAll(object[] args)
         {
-            List<Delegate> calls = new List<Delegate>();
+            List<(Delegate, object[])> calls = new List<(Delegate, object[])>();
             foreach (Persistent p in persistent)
             {
                 if (p.state != UnityEventCallState.Off && (!(p.call.Target is Object o) || o))
                 {
-                    calls.Add(p.call);
+                    calls.Add((p.call, p.argument ?? args));
                 }
             }
-            calls.AddRange(runtime);
-            foreach (Delegate d in calls)
+            calls.AddRange(runtime.Select(d => (d, args)));
+            foreach ((Delegate d, object[] a) in calls)
             {
                 try
                 {
-                    d.DynamicInvoke(args);
+                    d.DynamicInvoke(a);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -88,6 +91,8 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => runtime.Add(call);
         public void RemoveListener(UnityAction call) => runtime.Remove(call);
         public void AddPersistentListener(UnityAction call) => AddPersistent(call);
+        // HOST: a persistent call with a fixed argument (the scene's object parameter), remapped in clones.
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument) => persistent.Add(new Persistent { call = call, argument = new object[] { argument } });
         public void Invoke() => InvokeAll(new object[0]);
     }
 

@@ -19,5 +19,13 @@ static class CommonPrefabs
         iap.txtInfo = UI("txtInfo", iap.container, typeof(Text)).GetComponent<Text>();
         Btn("Buy", iap.container, iap.OnClickBuy);
         Btn("Close", iap.container, iap.OnClickClose);
+
+        CheckListPopup checklist = Popup<CheckListPopup>("MakeupChecklistPopup");
+        GameObject item = UI("Item", UI("List", checklist.container).transform);
+        UI("Icon", item.transform, typeof(Image));
+        UI("Tick", item.transform, typeof(Image));
+        item.SetActive(false);
+        checklist.itemTemplate = item.GetComponent<RectTransform>();
+        Btn("Close", checklist.container, checklist.Close);
     }
 }

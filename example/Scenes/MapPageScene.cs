@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using static Host;
+
+static class MapPageScene
+{
+    static readonly string[] Levels = { "StoryPage", "MakeupPage", "CleanPage", "WashPage", "ClassPage", "FinishPage" };
+
+    // The page sits on the canvas, so the rate-us popup opens under Canvas.
+    public static void Build()
+    {
+        GameObject canvas = UI("Canvas", null, typeof(Canvas));
+        MapPageManager page = Add<MapPageManager>(canvas);
+        MapPageViewController view = page.viewController = Add<MapPageViewController>(UI("Map", canvas.transform));
+        view.levelScenes = Levels;
+        view.levelButtons = new RectTransform[Levels.Length];
+        view.levelLocks = new GameObject[Levels.Length];
+        for (int i = 0; i < Levels.Length; i++)
+        {
+            int level = i + 1;
+            view.levelButtons[i] = Btn("Level" + level, view.transform, () => view.OnClickLevel(level)).GetComponent<RectTransform>();
+            view.levelButtons[i].anchoredPosition = new Vector2(-750 + 300 * i, 0);
+            view.levelLocks[i] = UI("Lock", view.levelButtons[i]);
+        }
+        MapUIController ui = page.uiController = Add<MapUIController>(UI("Top", canvas.transform));
+        RectTransform[] top = new[] { "Home", "Store", "More" }.Select(n => Btn(n, ui.transform, null).GetComponent<RectTransform>()).ToArray();
+        ui.btnHome = top[0];
+        ui.btnStore = top[1];
+        ui.btnMoregame = top[2];
+    }
+}
