@@ -38,7 +38,7 @@ static class StoryPageScene
     // The pool armature: balloon, chair and garnish slots with three displays each, none shown.
     static void Pool(Transform parent, Type display)
     {
-        foreach (Bone2D.Slot slot in Arm("Pool", parent, new[] { "idle" }, 1f, "small4", "chair9", "big3").GetComponentsInChildren<Bone2D.Slot>())
+        foreach (Bone2D.Slot slot in Arm("Pool", parent, new[] { "idle" }, 1f, "small4", "chair9", "big3").GetComponentsInChildren<Bone2D.Slot>(true))
         {
             for (int i = 0; i < 3; i++)
             {
