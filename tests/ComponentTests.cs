@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ComponentTests
@@ -112,5 +114,64 @@ public class ComponentTests
         Fixture.Run("drag Canvas/Tool Target3");
         Assert.True(shown3);
         Assert.False(target3.arrow.activeSelf);
+    }
+
+    // The page's level is started (behind the lock, by its start method) and its story skipped, so
+    // the tool bar is up; then the scene opens the checklist.
+    [Theory]
+    [InlineData("StoryPage", null)]
+    [InlineData("CleanPage", "StartMakeup")]
+    [InlineData("WashPage", "StartMakeFood")]
+    public void ChecklistTicksCompleteTools(string scene, string start)
+    {
+        Fixture.Start(scene);
+        Fixture.Run("wait 0.5");
+        var page = GamePageManager.gamePageInstance;
+        if (start != null)
+        {
+            page.GetType().GetMethod(start).Invoke(page, null);
+        }
+        Fixture.Run("wait 0.5", "click Canvas/SkipBtn", "wait 3");
+        object view = page.GetType().GetField("gameViewController").GetValue(page);
+        var tools = (UIToolCompleteCheck[])view.GetType().GetField("tools").GetValue(view);
+        tools[0].SendMessage("OnComplete");
+        tools[2].SendMessage("OnComplete");
+        object ui = page.GetType().GetField("uiController").GetValue(page);
+        ui.GetType().GetMethod("ShowProgressPopup").Invoke(ui, new object[] { tools[0].transform });
+        Fixture.Run("wait 0.5");
+        var popup = Object.FindObjectOfType<CheckListPopup>();
+        var items = popup.itemTemplate.parent.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+        Assert.Equal(tools.Length, items.Length);
+        Assert.Equal(tools.Select(t => t.Complete), items.Select(i => i.Find("Tick").gameObject.activeSelf));
+        Assert.Equal(new[] { true, false, true }, tools.Take(3).Select(t => t.Complete));
+        Assert.Equal(tools.Select(t => t.GetComponent<Image>().sprite), items.Select(i => i.Find("Icon").GetComponent<Image>().sprite));
+    }
+
+    [Fact]
+    public void PresentPopupGivesPresentThenAllGotGoesToMap()
+    {
+        var o = Fixture.Reset();
+        foreach (int level in new[] { 0, 2, 3, 4 })
+        {
+            PlayerPrefs.SetInt("PresentGot" + level, 1);
+        }
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MakeupPage");
+        Fixture.Run("wait 0.5");
+        Assert.False(PresentPopupController.AllPresentGot);
+        MakeupPageManager.Instance.SetLevelComplete();
+        Fixture.Run("wait 2.5");
+        var presents = Object.FindObjectOfType<PresentPopupController>().presents.transform;
+        Assert.Equal(new[] { false, true, false, false, false }, presents.Cast<Transform>().Select(t => t.gameObject.activeSelf));
+        Assert.True(PresentPopupController.AllPresentGot);
+        Assert.DoesNotContain("scene: MapPage", o.ToString());
+        Fixture.Run("click Canvas/PresentPopup(Clone)/container/Close", "wait 1.5");
+        Assert.Contains("scene: MapPage", o.ToString());
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MakeupPage");
+        Fixture.Run("wait 0.5");
+        MakeupPageManager.Instance.SetLevelComplete();
+        Fixture.Run("wait 3");
+        Assert.True(Object.FindObjectOfType<PresentPopupController>() == null);
+        Assert.Equal(2, Count(o.ToString(), "scene: MapPage"));
     }
 }

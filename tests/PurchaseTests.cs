@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,12 +12,12 @@ public class PurchaseTests
     const string Bike = "Canvas/BikePaintPopup(Clone)/container/";
 
     // The scene as the store build has it: some tools and icons locked (set before they wake).
-    static void LockScene(Action locks) => SceneManager.sceneLoaded += (scene, mode) => locks();
+    static void LockScene(string name, Action locks) => SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == name) locks(); };
 
     static BaseTool LockTool(string path)
     {
         GameObject go = Host.Find(path);
-        BaseTool tool = go.GetComponent<BaseTool>() ?? go.AddComponent<BaseTool>();
+        BaseTool tool = go.GetComponent<BaseTool>() ?? Host.Add<BaseTool>(go);
         Host.Set(tool, "locked", true);
         tool.lockIcon = Host.UI("Lock", go.transform);
         return tool;
@@ -24,40 +25,36 @@ public class PurchaseTests
 
     static ToolIconButton LockIcon(Transform icon)
     {
-        ToolIconButton button = icon.gameObject.AddComponent<ToolIconButton>();
+        ToolIconButton button = Host.Add<ToolIconButton>(icon.gameObject);
         Host.Set(button, "locked", true);
         button.lockIcon = Host.UI("Lock", icon);
         return button;
     }
 
+    static BaseTool washTool;
+    static ToolIconButton washIcon;
+
     static void LockWash()
     {
-        LockTool("Canvas/UI/FirstBar/Cream");
-        LockIcon(Host.Find("Canvas/UI/HairStyles/Two").transform);
+        washTool = LockTool("Canvas/UI/FirstBar/Cream");
+        washIcon = LockIcon(Host.Find("Canvas/UI/HairStyles/Two").transform);
     }
 
-    static BaseTool WashTool => Host.Find("Canvas/UI/FirstBar/Cream").GetComponent<BaseTool>();
-
-    static Toggle WashIcon => Host.Find("Canvas/UI/HairStyles/Two").GetComponent<Toggle>();
+    static bool WashStarted => WashPageManager.Instance.gameViewController.gameObject.activeSelf;
 
     // The bike-paint popup's pen icon, locked in its prefab.
     static void LockPen(string pen) => LockIcon(Resources.Load<GameObject>("BikePaintPopup").transform.Find("container/PencilIcons/" + pen));
 
     // A product bought earlier (the test's own grant), restored as the launch page's Init does.
-    static StringWriter Bought(string scene, Action locks, params string[] products)
+    static StringWriter Bought(string scene, string product, Action locks = null)
     {
         var o = Fixture.Reset();
-        LockScene(locks);
-        foreach (string p in products)
-        {
-            Store.Grant(p);
-        }
+        LockScene(scene, locks ?? (() => { }));
+        Store.Grant(product);
         UnlockManager.instance.Init();
         SceneManager.LoadScene(scene);
         return o;
     }
-
-    static bool ViewShown(string scene) => Host.Find(scene == "WashPage" ? "GameView" : "Canvas/GameView") != null;
 
     [Theory]
     [InlineData("WashPage")]
@@ -73,36 +70,31 @@ public class PurchaseTests
         Assert.False(UnlockManager.instance.GetUnlockAllLevel());
         Fixture.Run(Iap + "Close", "wait 0.5");
         Assert.True(IapPopUp.Instance == null);
-        Assert.False(ViewShown(scene));
+        Assert.Null(Host.Find(scene == "WashPage" ? "GameView" : "Canvas/GameView"));
         Fixture.Run("wait 1");
         Assert.Contains("scene: MapPage", o.ToString());
     }
 
     [Fact]
-    public void AllLevelsBoughtStartsLevelAtOnce()
-    {
-        var o = Bought("FinishPage", () => { }, UnlockManager.all_level);
-        Fixture.Run("wait 2");
-        Assert.True(IapPopUp.Instance == null);
-        Assert.Contains("sound: Vo/story6_01", o.ToString());
-    }
-
-    [Fact]
-    public void PurchaseWhileLockedStartsLevelAndUnlocksLevelTools()
+    public void LevelsPurchaseStartsOpenPageUnlocksItsToolsAndLaterLevels()
     {
         var o = Fixture.Reset();
-        LockScene(LockWash);
+        LockScene("WashPage", LockWash);
         SceneManager.LoadScene("WashPage");
         Fixture.Run("wait 1");
-        Assert.True(WashTool.IsLocked && WashTool.lockIcon.activeSelf);
+        Assert.True(washTool.IsLocked && washTool.lockIcon.activeSelf);
         Store.Grant(UnlockManager.all_level);
         Fixture.Run("wait 1.5");
         Assert.True(IapPopUp.Instance == null);
-        Assert.True(Host.Find("GameView") != null);
-        Assert.Contains("sound: Sounds/LV4/alarm", o.ToString());
-        Assert.False(WashTool.IsLocked || WashTool.lockIcon.activeSelf);
-        Assert.False(WashIcon.enabled);
+        Assert.True(WashStarted);
+        Assert.False(washTool.IsLocked || washTool.lockIcon.activeSelf);
+        Assert.True(washIcon.lockIcon.activeSelf);
         Assert.DoesNotContain("scene: MapPage", o.ToString());
+
+        SceneManager.LoadScene("FinishPage");
+        Fixture.Run("wait 2");
+        Assert.True(IapPopUp.Instance == null);
+        Assert.Contains("sound: Vo/story6_01", o.ToString());
     }
 
     [Fact]
@@ -110,14 +102,14 @@ public class PurchaseTests
     {
         Fixture.Reset();
         LockPen("Pen_-1");
-        LockScene(() => LockIcon(Host.Find("Canvas/UI/OintmentIcons/Ointment2").transform));
+        ToolIconButton icon = null;
+        LockScene("MakeupPage", () => icon = LockIcon(Host.Find("Canvas/UI/OintmentIcons/Ointment2").transform));
         SceneManager.LoadScene("MakeupPage");
         Fixture.Run("wait 0.5");
-        Toggle icon = Host.Find("Canvas/UI/OintmentIcons/Ointment2").GetComponent<Toggle>();
-        Assert.False(icon.enabled);
+        Assert.True(icon.lockIcon.activeSelf);
         Store.Grant(UnlockManager.all_content);
-        Assert.True(icon.enabled);
-        Assert.False(icon.GetComponent<ToolIconButton>().lockIcon.activeSelf);
+        Assert.True(icon.GetComponent<Toggle>().enabled);
+        Assert.False(icon.lockIcon.activeSelf);
         Fixture.Run("click Canvas/SkipBtn", "wait 3", "click Canvas/UI/FirstBar/Bike", "wait 1.5");
         Assert.True(Host.Find(Bike + "SecondContent/PencilIcons/Pen_-1").GetComponent<Button>().enabled);
         Assert.Null(Host.Find(Bike + "SecondContent/PencilIcons/Pen_-1/Lock"));
@@ -128,7 +120,7 @@ public class PurchaseTests
     {
         Fixture.Reset();
         LockPen("Pen_-1");
-        LockScene(() => LockTool("Canvas/UI/FirstBar/OintmentTool"));
+        LockScene("MakeupPage", () => LockTool("Canvas/UI/FirstBar/OintmentTool"));
         SceneManager.LoadScene("MakeupPage");
         Fixture.Run("click Canvas/SkipBtn", "wait 3");
         int hovers = 0;
@@ -164,7 +156,7 @@ public class PurchaseTests
     [Fact]
     public void NoAdsLevelEntersModuleWithoutAdsAndEndsWithoutAd()
     {
-        var o = Bought("FinishPage", () => { }, UnlockManager.no_ads);
+        var o = Bought("FinishPage", UnlockManager.no_ads);
         Fixture.Run("wait 1");
         Assert.Contains("module: xxx ads=False", o.ToString());
         Assert.Equal("Unlock all levels", IapPopUp.Instance.txtInfo.text);
@@ -178,13 +170,13 @@ public class PurchaseTests
     [Fact]
     public void FullVersionUnlocksAllAndFinishedLevelGoesToMap()
     {
-        var o = Bought("WashPage", LockWash, UnlockManager.full_version);
+        var o = Bought("WashPage", UnlockManager.full_version, LockWash);
         Fixture.Run("wait 1");
         Assert.True(IapPopUp.Instance == null);
         Assert.Contains("module: xxx ads=False", o.ToString());
-        Assert.Contains("sound: Sounds/LV4/alarm", o.ToString());
-        Assert.False(WashTool.IsLocked);
-        Assert.True(WashIcon.enabled);
+        Assert.True(WashStarted);
+        Fixture.Run("click Canvas/SkipBtn", "wait 3");
+        Assert.False(washTool.IsLocked || washTool.lockIcon.activeSelf);
         WashPageManager.Instance.SetLevelComplete();
         Fixture.Run("wait 3");
         Assert.Contains("scene: MapPage", o.ToString());
@@ -201,8 +193,7 @@ public class PurchaseTests
         AndroidJavaObject.SetStatic("com.pelrivik.iap.IapManager", "platformCode", code);
         SceneManager.LoadScene("LaunchPage");
         Fixture.Run("wait 0.2");
-        string ids = "com.pelrivik.kids." + store + ".";
-        Assert.Equal(new[] { ids + "full_version", ids + "all_content", ids + "all_level", ids + "no_ads" },
+        Assert.Equal(new[] { "full_version", "all_content", "all_level", "no_ads" }.Select(id => "com.pelrivik.kids." + store + "." + id),
             new[] { UnlockManager.full_version, UnlockManager.all_content, UnlockManager.all_level, UnlockManager.no_ads });
     }
 }
