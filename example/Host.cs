@@ -81,6 +81,137 @@ public static class Host
         return b;
     }
 
+    // A UI object at an anchored position.
+    public static RectTransform Rect(string name, Transform parent, float x, float y, params Type[] components)
+    {
+        RectTransform r = UI(name, parent, components).GetComponent<RectTransform>();
+        r.anchoredPosition = new Vector2(x, y);
+        return r;
+    }
+
+    // A square target collider at local (x, y).
+    public static BoxCollider2D Box(string name, Transform parent, float x, float y, float size, params Type[] components)
+    {
+        BoxCollider2D box = Add<BoxCollider2D>(Obj(name, parent, components));
+        box.transform.localPosition = new Vector3(x, y, 0);
+        box.size = Vector2.one * size;
+        return box;
+    }
+
+    // A drag tool at (x, y) that raises hover (when given) over its targets.
+    public static CollisionTriggerTool Tool(string name, Transform parent, float x, float y, UnityAction<CollisionTriggerTool> hover, params Collider2D[] targets)
+    {
+        CollisionTriggerTool tool = Add<CollisionTriggerTool>(Rect(name, parent, x, y, typeof(Image), typeof(UGUIDrag)).gameObject);
+        tool.targets.AddRange(targets);
+        if (hover != null)
+        {
+            On(tool.onHover, hover);
+        }
+        return tool;
+    }
+
+    // A button that passes its own object to call (the scene's object argument, remapped in clones).
+    public static Button SelfBtn(string name, Transform parent, UnityAction<GameObject> call)
+    {
+        Button b = Btn(name, parent, null);
+        b.onClick.AddPersistentListener(call, b.gameObject);
+        return b;
+    }
+
+    // ---- parts that every level page has ----
+
+    // A level page on its canvas (scaled 0.01, so UI positions are pixels, 100 to a world unit),
+    // with its celebration particles.
+    public static T LevelPage<T>() where T : GamePageManager
+    {
+        GameObject canvas = UI("Canvas", null);
+        canvas.transform.localScale = Vector3.one * 0.01f;
+        T page = Add<T>(canvas);
+        page.levelfinishParticle = Child<ParticleSystem>("LevelFinishParticle", page.transform);
+        page.quanpingParticle = Child<ParticleSystem>("QuanpingParticle", page.transform);
+        page.quanpingsmallParticle = Child<ParticleSystem>("QuanpingSmallParticle", page.transform);
+        return page;
+    }
+
+    // The story text bar: a panel with the speaker's head (ShowText moves it to the speaker's side),
+    // the line and the next button.
+    public static BottomText Bottom(Transform canvas, string next = "Next")
+    {
+        BottomText bottom = Add<BottomText>(UI("BottomText", canvas));
+        bottom.panel = UI("Panel", bottom.transform);
+        bottom.headIcon = Add<Image>(UI("Head", bottom.panel.transform));
+        bottom.headIcon.transform.localPosition = new Vector3(-600, 0, 0);
+        bottom.text = Add<Text>(UI("Text", bottom.panel.transform));
+        Btn(next, bottom.panel.transform, bottom.OnClickNext);
+        return bottom;
+    }
+
+    // The btnHome, btnStore and btnMoregame of a UI controller, which it only slides in.
+    public static void TopButtons(Component ui)
+    {
+        foreach (string name in new[] { "Home", "Store", "Moregame" })
+        {
+            Set(ui, "btn" + name, UI(name, ui.transform).GetComponent<RectTransform>());
+        }
+    }
+
+    // A UI controller's hand hint, hidden until shown; the controller fades its Image.
+    public static RectTransform HandTip(Transform ui)
+    {
+        RectTransform hand = Rect("HandTip", ui, 0, 0, typeof(Image));
+        hand.gameObject.SetActive(false);
+        return hand;
+    }
+
+    // The plate the tweezers drop pieces on: below the screen, with count hidden pieces.
+    public static TweezerPlate Plate(Transform canvas, int count)
+    {
+        TweezerPlate plate = Add<TweezerPlate>(Rect("Plate", canvas, 0, -700).gameObject);
+        plate.showPosition = new Vector2(0, -420);
+        plate.pieces = UI("Pieces", plate.transform).transform;
+        for (int i = 0; i < count; i++)
+        {
+            Rect("Piece" + (i + 1), plate.pieces, 40 * i - 20 * (count - 1), 0).gameObject.SetActive(false);
+        }
+        plate.gameObject.SetActive(false);
+        return plate;
+    }
+
+    // The first tool bar: ShowUI slides in its children from 1 on (the tools); child 0 stays.
+    public static RectTransform FirstBar(Transform ui)
+    {
+        RectTransform bar = Rect("FirstBar", ui, -90, 0);
+        UI("Bg", bar);
+        return bar;
+    }
+
+    // The second tool bar: its controller shows one icon set at a time in ScrollBar/Viewport/Content.
+    public static RectTransform SecondBar(Transform ui)
+    {
+        RectTransform bar = Rect("SecondBar", ui, -120, 0);
+        UI("Content", UI("Viewport", UI("ScrollBar", bar).transform).transform);
+        return bar;
+    }
+
+    // An icon set of the second bar: toggles in one group, each passing itself to change when
+    // switched (and switching close, when given, on or off with it).
+    public static RectTransform Toggles(string name, Transform ui, UnityAction<GameObject> change, GameObject close, params string[] icons)
+    {
+        RectTransform set = Rect(name, ui, 0, 0, typeof(ToggleGroup));
+        set.sizeDelta = new Vector2(150, 450);
+        foreach (string icon in icons)
+        {
+            Toggle toggle = Add<Toggle>(UI(icon, set));
+            toggle.group = set.GetComponent<ToggleGroup>();
+            On(toggle.onValueChanged, on => change(toggle.gameObject));
+            if (close != null)
+            {
+                On(toggle.onValueChanged, close.SetActive);
+            }
+        }
+        return set;
+    }
+
     public static T Add<T>(GameObject go) where T : Component
     {
         return go.AddComponent<T>();

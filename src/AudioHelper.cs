@@ -34,9 +34,6 @@ public class AudioHelper
 
     void StopVoice()
     {
-        if (voicePath != null)
-        {
-            AudioManager.Instance.StopSoundEffect(voicePath);
-        }
+        AudioManager.Instance.StopSoundEffect(voicePath);
     }
 }

@@ -32,8 +32,6 @@ public class CheckListPopup : BasePopUp
                 return page.gameViewController.tools;
             case WashPageManager page:
                 return page.gameViewController.tools;
-            case ClassPageManager page:
-                return page.gameViewController.tools;
             default:
                 return null;
         }

@@ -121,6 +121,7 @@ public class CollisionTriggerTool : MonoBehaviour
     {
         foreach (Collider2D target in targets)
         {
+            // KillPopup destroys the targets it kills without removing them.
             if (target != null)
             {
                 target.SendMessage(message, SendMessageOptions.DontRequireReceiver);
@@ -167,10 +168,11 @@ public class CollisionTriggerTool : MonoBehaviour
 
     /// <summary>
     /// Drops one target (switching its collider off when disable is set) and calls allRemoved
-    /// when it was the last one.
+    /// when it was the last one. Its arrow goes now, as the drag's end no longer reaches it.
     /// </summary>
     public void RemoveTargetCollider(Collider2D target, Action allRemoved, bool disable)
     {
+        target.SendMessage("HideArrow", SendMessageOptions.DontRequireReceiver);
         targets.Remove(target);
         if (disable)
         {

@@ -3,18 +3,19 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Leaves foam at the tool's trigger point while it hovers a target (one blob every foamInterval
-/// seconds). Once every target has foamPerTarget blobs, onAllFoamed is raised.
+/// Leaves foam at the tool's trigger point while it hovers a target (one blob every FoamInterval
+/// seconds). Once every target has FoamPerTarget blobs, onAllFoamed is raised.
 /// </summary>
 public class FoamCleanTool : MonoBehaviour
 {
+    private const float FoamInterval = 0.1f;
+    private const int FoamPerTarget = 5;
+
     public GameObject foamPrefab;
     /// <summary>
     /// Where the foam goes; tools that share it clear each other's foam.
     /// </summary>
     public Transform foamContainer;
-    public float foamInterval = 0.1f;
-    public int foamPerTarget = 5;
     public UnityEvent onAllFoamed = new UnityEvent();
 
     private CollisionTriggerTool _tool;
@@ -36,7 +37,7 @@ public class FoamCleanTool : MonoBehaviour
         {
             return;
         }
-        _nextFoamTime = Time.time + foamInterval;
+        _nextFoamTime = Time.time + FoamInterval;
         MakeFoam(tool.drager.triggerPos.position);
         int count;
         _foamCounts.TryGetValue(target, out count);
@@ -60,7 +61,7 @@ public class FoamCleanTool : MonoBehaviour
         foreach (Collider2D target in _tool.targets)
         {
             int count;
-            if (!_foamCounts.TryGetValue(target, out count) || count < foamPerTarget)
+            if (!_foamCounts.TryGetValue(target, out count) || count < FoamPerTarget)
             {
                 return false;
             }

@@ -82,7 +82,6 @@ public class IapPopUp : BasePopUp
             return;
         }
         m_IsBought = true;
-        Instance = null;
         Close();
         if (m_Bought != null)
         {
@@ -93,10 +92,6 @@ public class IapPopUp : BasePopUp
     protected override void OnClose()
     {
         base.OnClose();
-        if (Instance == this)
-        {
-            Instance = null;
-        }
         if (!m_IsBought && m_Cancelled != null)
         {
             m_Cancelled();

@@ -60,12 +60,6 @@ public class MakeupUIController : MonoBehaviour
         }
     }
 
-    public void HideHandTip()
-    {
-        m_HandTipQue.Kill();
-        handTip.gameObject.SetActive(false);
-    }
-
     public void ShowHandTip(Vector3 startPos, Vector3 endPos, float during)
     {
         m_HandTipQue.Kill();

@@ -55,9 +55,4 @@ public class PluginManager : MonoBehaviour
             IapPopUp.Instance.OnPurchased();
         }
     }
-
-    void OnDestroy()
-    {
-        Store.OnPurchased -= OnPurchased;
-    }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A canvas of width x height pixels shown by the SpriteRenderer beside it (100 pixels a unit,
+/// A canvas of Width x Height pixels shown by the SpriteRenderer beside it (100 pixels a unit,
 /// centred on the object). Drawing paints round strokes from the last point into its texture.
 /// </summary>
 public class RenderTexturePainter : MonoBehaviour
@@ -13,12 +13,12 @@ public class RenderTexturePainter : MonoBehaviour
     }
 
     private const float PixelsPerUnit = 100f;
+    private const int BrushRadius = 8;
+    private const int Width = 512;
+    private const int Height = 512;
 
     public PaintType paintType;
     public Color penColor = Color.red;
-    public int brushRadius = 8;
-    public int width = 512;
-    public int height = 512;
 
     private Texture2D _texture;
     private bool _drawing;
@@ -27,9 +27,9 @@ public class RenderTexturePainter : MonoBehaviour
 
     void Awake()
     {
-        _texture = new Texture2D(width, height);
+        _texture = new Texture2D(Width, Height);
         ClearCanvas();
-        Rect rect = new Rect(0, 0, width, height);
+        Rect rect = new Rect(0, 0, Width, Height);
         GetComponent<SpriteRenderer>().sprite = Sprite.Create(_texture, rect, new Vector2(0.5f, 0.5f), PixelsPerUnit);
     }
 
@@ -42,7 +42,7 @@ public class RenderTexturePainter : MonoBehaviour
             _lastPoint = point;
         }
         // Stamps a dot every half radius along the stroke so it has no gaps.
-        float step = Mathf.Max(1f, brushRadius * 0.5f);
+        float step = Mathf.Max(1f, BrushRadius * 0.5f);
         int count = Mathf.CeilToInt(Vector2.Distance(_lastPoint, point) / step);
         for (int i = 1; i <= count; i++)
         {
@@ -63,9 +63,9 @@ public class RenderTexturePainter : MonoBehaviour
 
     public void ClearCanvas()
     {
-        for (int x = 0; x < width; x++)
+        for (int x = 0; x < Width; x++)
         {
-            for (int y = 0; y < height; y++)
+            for (int y = 0; y < Height; y++)
             {
                 _texture.SetPixel(x, y, Color.clear);
             }
@@ -77,8 +77,8 @@ public class RenderTexturePainter : MonoBehaviour
     {
         Vector3 world = Camera.main.ScreenToWorldPoint(screenPos);
         Vector3 scale = transform.lossyScale;
-        float x = (world.x - transform.position.x) / scale.x * PixelsPerUnit + width * 0.5f;
-        float y = (world.y - transform.position.y) / scale.y * PixelsPerUnit + height * 0.5f;
+        float x = (world.x - transform.position.x) / scale.x * PixelsPerUnit + Width * 0.5f;
+        float y = (world.y - transform.position.y) / scale.y * PixelsPerUnit + Height * 0.5f;
         return new Vector2(x, y);
     }
 
@@ -87,11 +87,11 @@ public class RenderTexturePainter : MonoBehaviour
         Color color = NextColor();
         int cx = Mathf.RoundToInt(center.x);
         int cy = Mathf.RoundToInt(center.y);
-        for (int x = Mathf.Max(0, cx - brushRadius); x <= Mathf.Min(width - 1, cx + brushRadius); x++)
+        for (int x = Mathf.Max(0, cx - BrushRadius); x <= Mathf.Min(Width - 1, cx + BrushRadius); x++)
         {
-            for (int y = Mathf.Max(0, cy - brushRadius); y <= Mathf.Min(height - 1, cy + brushRadius); y++)
+            for (int y = Mathf.Max(0, cy - BrushRadius); y <= Mathf.Min(Height - 1, cy + BrushRadius); y++)
             {
-                if ((x - cx) * (x - cx) + (y - cy) * (y - cy) <= brushRadius * brushRadius)
+                if ((x - cx) * (x - cx) + (y - cy) * (y - cy) <= BrushRadius * BrushRadius)
                 {
                     _texture.SetPixel(x, y, color);
                 }

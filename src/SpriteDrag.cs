@@ -41,14 +41,6 @@ public class SpriteDrag : MonoBehaviour
         _collider = GetComponent<Collider2D>();
     }
 
-    void OnDestroy()
-    {
-        if (_dragging == this)
-        {
-            _dragging = null;
-        }
-    }
-
     void Update()
     {
         if (_dragging == null && Input.GetMouseButtonDown(0) && IsUnderMouse())

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -25,17 +24,11 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// With playEffect the lock shrinks away instead of vanishing at once.
+    /// Every caller unlocks without the effect (playEffect false): the lock goes at once.
     /// </summary>
     public void Unlock(bool playEffect)
     {
         locked = false;
-        if (playEffect && lockIcon)
-        {
-            SetInteractable(true);
-            lockIcon.transform.DOScale(Vector3.zero, 0.3f).SetEase(Ease.InBack).OnComplete(() => lockIcon.SetActive(false));
-            return;
-        }
         Apply();
     }
 

@@ -146,7 +146,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     private bool CanBeginDrag()
     {
         BaseTool lockTool = GetComponent<BaseTool>();
-        if (!enabled || !_dragEnable || (lockTool != null && lockTool.IsLocked))
+        if (!_dragEnable || (lockTool != null && lockTool.IsLocked))
         {
             return false;
         }

@@ -13,11 +13,9 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     public UnityEvent onTouchClick = new UnityEvent();
 
     private Vector3 _scale;
-    private bool _pressed;
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        _pressed = true;
         _scale = transform.localScale;
         transform.DOScale(_scale * 0.9f, 0.1f);
         if (!IsLocked())
@@ -28,11 +26,6 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (!_pressed)
-        {
-            return;
-        }
-        _pressed = false;
         transform.DOScale(_scale, 0.1f);
     }
 

@@ -59,7 +59,6 @@ namespace UnityEngine
                 }
                 AudioSource.Tick();
                 RunCoroutines(false);
-                Message("LateUpdate");
                 foreach (Delegate d in LateTick?.GetInvocationList() ?? new Delegate[0])
                 {
                     try
@@ -124,8 +123,6 @@ namespace UnityEngine
             Random.rng = new System.Random(0);
             Application.runningPlatform = Application.defaultPlatform;
             AudioListener.volume = 1;
-            AudioListener.pause = false;
-            Time.timeScale = 1;
             EventSystems.EventSystem.current = null;
             AndroidJavaObject.Clear();
             SceneManager.Clear();
@@ -439,7 +436,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -561,7 +558,7 @@ namespace UnityEngine
                         continue;
                     }
                 }
-                else if (cur is IEnumerator e && !(cur is CustomYieldInstruction))
+                else if (cur is IEnumerator e)
                 {
                     co.stack.Push(e);
                     continue;
@@ -582,7 +579,7 @@ namespace UnityEngine
 
         // Instantiate
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation = null)
+        internal static Object Clone(Object original, Transform parent)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -608,12 +605,7 @@ namespace UnityEngine
                 clone.name = source.name + "(Clone)";
                 if (parent != null)
                 {
-                    clone.transform.SetParent(parent, worldPositionStays);
-                }
-                if (position.HasValue)
-                {
-                    clone.transform.position = position.Value;
-                    clone.transform.rotation = rotation.Value;
+                    clone.transform.SetParent(parent, false);
                 }
             }
             finally
@@ -661,7 +653,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         continue;
                     }
@@ -684,7 +676,7 @@ namespace UnityEngine
             return t.IsValueType || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || OwnSerializable(t);
         }
 
-        static bool OwnSerializable(Type t) => t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
+        static bool OwnSerializable(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
 
         internal static object CloneValue(object v, Dictionary<object, object> map)
         {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         static Dictionary<string, object> statics = new Dictionary<string, object>();
         internal string className;
@@ -20,10 +20,6 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName) =>
             statics.TryGetValue(className + "." + fieldName, out object v) ? (T)Convert.ChangeType(v, typeof(T)) : default(T);
-
-        public void Dispose()
-        {
-        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal AnimationClip c;
 
         public AnimationClip clip => c;
-        public float weight => 1;
     }
 
     public struct AnimatorStateInfo
@@ -26,8 +25,6 @@ namespace UnityEngine
         public bool IsName(string name) => stateName != null && (stateName == name || stateName.EndsWith("." + name));
         public float normalizedTime => stateLength > 0 ? stateTime / stateLength : 0;
         public float length => stateLength;
-        public int shortNameHash => stateName == null ? 0 : stateName.GetHashCode();
-        public bool loop => false;
     }
 
     public class Animator : Behaviour
@@ -77,8 +74,6 @@ namespace UnityEngine
 
         public void Play(string stateName) => Play(stateName, -1, 0);
 
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0);
-
         public void Play(string stateName, int layer, float normalizedTime)
         {
             State s = Get(stateName);
@@ -93,8 +88,6 @@ namespace UnityEngine
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFade(stateName, normalizedTransitionDuration, -1, 0);
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFade(stateName, normalizedTransitionDuration, layer, 0);
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime)
         {

@@ -38,8 +38,6 @@ namespace UnityEngine
 
         internal static void Clear() => assets.Clear();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path, Type type)
@@ -88,8 +86,6 @@ namespace UnityEngine
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
 
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
-
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string prefix = path.TrimEnd('/') + "/";
@@ -97,8 +93,6 @@ namespace UnityEngine
                 .Select(p => p.Value is GameObject g && typeof(Component).IsAssignableFrom(typeof(T)) ? g.GetComponent<T>() : p.Value as T)
                 .Where(x => x != null).ToArray();
         }
-
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
     public class ResourceRequest : AsyncOperation
@@ -110,17 +104,11 @@ namespace UnityEngine
     {
         byte[] data;
 
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;
         }
 
-        public byte[] bytes => data;
         public string text => new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
         public override string ToString() => text;
     }
@@ -133,29 +121,15 @@ namespace UnityEngine
 
     public enum FilterMode
     {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        Bilinear
     }
 
     public enum SpriteMeshType
     {
-        FullRect,
-        Tight
     }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
         public TextureWrapMode wrapMode;
         public FilterMode filterMode = FilterMode.Bilinear;
     }
@@ -171,10 +145,6 @@ namespace UnityEngine
             Resize(width, height);
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
-        {
-        }
-
         void Resize(int width, int height)
         {
             w = width;
@@ -186,17 +156,9 @@ namespace UnityEngine
             }
         }
 
-        public override int width
-        {
-            get { return w; }
-            set { }
-        }
+        public int width => w;
 
-        public override int height
-        {
-            get { return h; }
-            set { }
-        }
+        public int height => h;
 
         public bool LoadImage(byte[] data)
         {
@@ -225,14 +187,6 @@ namespace UnityEngine
             }
         }
 
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-
-        public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-
-        public Color32[] GetPixels32() => pixels.Select(c => (Color32)c).ToArray();
-
-        public void SetPixels32(Color32[] colors) => SetPixels(colors.Select(c => (Color)c).ToArray());
-
         public void Apply()
         {
         }
@@ -242,16 +196,11 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-        public Bounds bounds => new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit);
+            new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
     }
@@ -269,32 +218,13 @@ namespace UnityEngine
         {
         }
 
-        public Material(Material source)
-        {
-            props = new Dictionary<string, object>(source.props);
-        }
-
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         public Color GetColor(string name) => props.TryGetValue(name, out object v) ? (Color)v : Color.white;
         public void SetColor(string name, Color value) => props[name] = value;
         public float GetFloat(string name) => props.TryGetValue(name, out object v) ? (float)v : 0;
         public void SetFloat(string name, float value) => props[name] = value;
-        public Texture GetTexture(string name) => props.TryGetValue(name, out object v) ? (Texture)v : null;
-        public void SetTexture(string name, Texture value) => props[name] = value;
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         byte[] data;
 
@@ -314,11 +244,8 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public string error { get; private set; }
-        public bool isDone => true;
-        public float progress => 1;
         public override bool keepWaiting => false;
         public byte[] bytes => data ?? new byte[0];
-        public string text => Encoding.UTF8.GetString(bytes);
 
         public Texture2D texture
         {

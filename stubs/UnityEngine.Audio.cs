@@ -6,18 +6,14 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
     }
 
     public class AudioSource : Behaviour
@@ -26,9 +22,7 @@ namespace UnityEngine
 
         public AudioClip clip;
         public float volume = 1;
-        public float pitch = 1;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         [System.NonSerialized] bool playing;
         [System.NonSerialized] double startTime;
@@ -36,15 +30,7 @@ namespace UnityEngine
 
         public bool isPlaying => playing && Live && clip != null && (loop || Time.time < startTime + clip.length);
 
-        public float time
-        {
-            get { return isPlaying ? (float)(Time.time - startTime) : 0; }
-            set { startTime = Time.time - value; }
-        }
-
         public void Play() => PlayDelayed(0);
-
-        public void Play(ulong delay) => PlayDelayed(delay / 44100f);
 
         public void PlayDelayed(float delay)
         {
@@ -73,23 +59,11 @@ namespace UnityEngine
             Debug.Log("sound: " + clip.name);
         }
 
-        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1);
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            if (Live && oneShot != null)
-            {
-                Debug.Log("sound: " + oneShot.name);
-            }
-        }
-
         public void Stop()
         {
             playing = false;
             delayed.Remove(this);
         }
-
-        public void Pause() => Stop();
 
         void OnEnable()
         {

@@ -13,10 +13,6 @@ namespace UnityEngine
         public SpaceAttribute()
         {
         }
-
-        public SpaceAttribute(float height)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
@@ -36,14 +32,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute
     {
     }
@@ -58,22 +46,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-
-        public RequireComponent(Type requiredComponent)
-        {
-            m_Type0 = requiredComponent;
-        }
-    }
-
     public class Object
     {
         static int nextId;
@@ -86,8 +58,6 @@ namespace UnityEngine
             get { return m_Name; }
             set { m_Name = value; }
         }
-
-        public int GetInstanceID() => id;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -106,14 +76,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0);
         public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.MarkDontDestroy(target);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
@@ -143,14 +109,7 @@ namespace UnityEngine
 
     public enum SendMessageOptions
     {
-        RequireReceiver,
         DontRequireReceiver
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideAndDontSave = 61
     }
 
     public sealed class GameObject : Object
@@ -161,10 +120,6 @@ namespace UnityEngine
         [NonSerialized] Transform m_Transform;
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false)
         {
@@ -194,9 +149,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (m_Transform.parentValue == null || m_Transform.parentValue.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => dontDestroy || transform.root.gameObject.dontDestroy ? new SceneManagement.Scene("DontDestroyOnLoad") : SceneManagement.SceneManager.GetActiveScene();
-
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -249,13 +201,6 @@ namespace UnityEngine
                 }
                 return m_Transform;
             }
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                if (GetComponent(r.m_Type0) == null)
-                {
-                    AddComponent(r.m_Type0);
-                }
-            }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -268,22 +213,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_Transform.GetComponent<T>();
         public Component GetComponent(Type type) => m_Transform.GetComponent(type);
-        public T[] GetComponents<T>() => m_Transform.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_Transform.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_Transform.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>() => m_Transform.GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_Transform.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_Transform.GetComponentInParent<T>();
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false);
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value, true);
-        public void SendMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, false);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.SendMessage(this, methodName, value, true);
 
         public static GameObject Find(string name) => Engine.Find(name);
-
-        public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 
     public class Component : Object
@@ -299,13 +233,7 @@ namespace UnityEngine
             set { go.name = value; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
-        public bool CompareTag(string t) => go.tag == t;
+        public string tag => go.tag;
 
         public T GetComponent<T>()
         {
@@ -359,36 +287,8 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parentValue)
-            {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    T c = t.GetComponent<T>();
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parentValue)
-            {
-                found.AddRange(t.GetComponents<T>());
-            }
-            return found.ToArray();
-        }
-
         public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -442,10 +342,6 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
 
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
-
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
-
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
         public static void print(object message) => Debug.Log(message);
@@ -487,12 +383,6 @@ namespace UnityEngine
             set { localScl = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return localRot.eulerAngles; }
@@ -522,8 +412,6 @@ namespace UnityEngine
         static Vector3 TransformPointOf(Transform t, Vector3 p) => t.position + Vector3.Scale(t.lossyScale, p);
 
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-
-        public Vector3 TransformPoint(Vector3 p) => TransformPointOf(this, p);
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -583,18 +471,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentValue)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         List<Transform> Siblings => parentValue != null ? parentValue.children : null;
 
         public int GetSiblingIndex() => Siblings != null ? Siblings.IndexOf(this) : Engine.objects.Where(g => g.transform.parentValue == null).ToList().IndexOf(gameObject);
@@ -619,8 +495,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         internal override void CopyFrom(Transform o)
@@ -629,8 +503,6 @@ namespace UnityEngine
             if (o is RectTransform r)
             {
                 sizeDelta = r.sizeDelta;
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
                 pivot = r.pivot;
             }
         }
@@ -639,12 +511,6 @@ namespace UnityEngine
         {
             get { return new Vector2(localPos.x, localPos.y); }
             set { localPos = new Vector3(value.x, value.y, localPos.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPos; }
-            set { localPos = value; }
         }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);

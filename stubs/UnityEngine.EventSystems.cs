@@ -25,16 +25,6 @@ namespace UnityEngine.EventSystems
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
     public interface IBeginDragHandler : IEventSystemHandler
     {
         void OnBeginDrag(PointerEventData eventData);
@@ -110,7 +100,7 @@ namespace UnityEngine.EventSystems
                 Vector3 local = r.InverseTransformPoint(world);
                 if (r.rect.Contains(local))
                 {
-                    raycastResults.Add(new RaycastResult { gameObject = r.gameObject, worldPosition = world, screenPosition = eventData.position });
+                    raycastResults.Add(new RaycastResult { gameObject = r.gameObject });
                 }
             }
         }
@@ -121,26 +111,18 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
         }
-
-        public bool used { get; private set; }
-
-        public void Use() => used = true;
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
     }
 
     public class PointerEventData : BaseEventData
     {
         public enum InputButton
         {
-            Left,
-            Right,
-            Middle
+            Left
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -150,16 +132,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
-        public int pointerId { get; set; }
-        public int clickCount { get; set; }
-        public bool dragging { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public Camera pressEventCamera { get; set; }
-        public Camera enterEventCamera { get; set; }
+        public InputButton button { get; }
     }
 }

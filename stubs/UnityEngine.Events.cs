@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     public enum UnityEventCallState
     {
         Off = 0,
-        EditorAndRuntime = 1,
         RuntimeOnly = 2
     }
 
@@ -30,15 +29,7 @@ namespace UnityEngine.Events
         internal List<Persistent> persistent = new List<Persistent>();
         internal List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() => persistent.Count;
-
-        public Object GetPersistentTarget(int index) => persistent[index].call.Target as Object;
-
-        public string GetPersistentMethodName(int index) => persistent[index].call.Method.Name;
-
         public void SetPersistentListenerState(int index, UnityEventCallState state) => persistent[index].state = state;
-
-        public void RemoveAllListeners() => runtime.Clear();
 
         internal void AddPersistent(Delegate call) => persistent.Add(new Persistent { call = call });
 
@@ -89,7 +80,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => runtime.Add(call);
-        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         public void AddPersistentListener(UnityAction call) => AddPersistent(call);
         // HOST: a persistent call with a fixed argument (the scene's object parameter), remapped in clones.
         public void AddPersistentListener<T>(UnityAction<T> call, T argument) => persistent.Add(new Persistent { call = call, argument = new object[] { argument } });
@@ -100,17 +90,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => runtime.Remove(call);
-        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(new object[] { arg0, arg1 });
     }
 }

@@ -57,12 +57,6 @@ namespace UnityEngine
         public override bool OverlapPoint(Vector2 point) => Vector2.Distance(point, Center) <= WorldRadius;
     }
 
-    public class Rigidbody2D : Component
-    {
-        public bool isKinematic;
-        public float gravityScale = 1;
-    }
-
     public static class Physics2D
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
@@ -79,10 +73,6 @@ namespace UnityEngine
             }
             return list;
         }
-
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, -1);
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask) => OverlapPointAll(point, layerMask).FirstOrDefault();
 
         public static Collider2D[] OverlapPointAll(Vector2 point) => OverlapPointAll(point, -1);
 
@@ -121,13 +111,6 @@ namespace UnityEngine
                             entered.Add((a, b));
                         }
                     }
-                }
-            }
-            foreach ((Collider2D, Collider2D) p in touching)
-            {
-                if (!now.Contains(p) && p.Item1.Live && p.Item2.Live)
-                {
-                    Send(p.Item1, p.Item2, "OnTriggerExit2D");
                 }
             }
             touching = now;

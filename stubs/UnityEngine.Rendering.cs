@@ -3,24 +3,8 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        bool m_Enabled = true;
-        public Material material;
         public string sortingLayerName = "Default";
         public int sortingOrder;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
-
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class SpriteRenderer : Renderer
@@ -28,7 +12,6 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
         public bool flipX;
-        public bool flipY;
     }
 
     public class ParticleSystem : Component
@@ -36,7 +19,6 @@ namespace UnityEngine
         [System.NonSerialized] bool playing;
 
         public bool isPlaying => playing && gameObject.activeInHierarchy;
-        public bool isStopped => !isPlaying;
 
         public void Play() => Play(true);
 
@@ -65,34 +47,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void Clear()
-        {
-        }
-    }
-}
-
-namespace UnityEngine
-{
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-    }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }

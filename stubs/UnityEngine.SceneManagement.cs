@@ -6,8 +6,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -20,18 +19,12 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => sceneName;
-        public bool IsValid() => sceneName != null;
-        public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
-        public static bool operator !=(Scene a, Scene b) => a.sceneName != b.sceneName;
-        public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => sceneName == null ? 0 : sceneName.GetHashCode();
     }
 
     public static class SceneManager
     {
         static Scene active;
         static bool loading;
-        internal static double loadTime;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -54,7 +47,6 @@ namespace UnityEngine.SceneManagement
             loading = true;
             Engine.UnloadScene();
             active = new Scene(sceneName);
-            loadTime = Engine.time;
             Debug.Log("scene: " + sceneName);
             bool was = Engine.building;
             Engine.building = true;
@@ -81,7 +73,6 @@ namespace UnityEngine.SceneManagement
             sceneLoaded = null;
             active = default(Scene);
             loading = false;
-            loadTime = 0;
         }
     }
 }

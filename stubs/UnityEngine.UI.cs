@@ -11,7 +11,6 @@ namespace UnityEngine.UI
     {
         public Color m_Color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
 
         public virtual Color color
         {
@@ -20,34 +19,13 @@ namespace UnityEngine.UI
         }
 
         public RectTransform rectTransform => transform as RectTransform;
-
-        public virtual void SetNativeSize()
-        {
-        }
     }
 
-    public class MaskableGraphic : Graphic
+    public class Image : Graphic
     {
-        public bool maskable = true;
-    }
-
-    public class Image : MaskableGraphic
-    {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite;
-        public Sprite overrideSprite;
-        public Type type;
-        public float fillAmount = 1;
-        public bool preserveAspect;
 
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             if (sprite != null && rectTransform != null)
             {
@@ -56,21 +34,11 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
-        public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
-
-        public override void SetNativeSize()
-        {
-            if (texture != null && rectTransform != null)
-            {
-                rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
-            }
-        }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string m_Text = "";
         public int fontSize = 14;
@@ -85,7 +53,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
 
         public virtual bool IsInteractable() => interactable;
     }
@@ -117,7 +84,6 @@ namespace UnityEngine.UI
         }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
         public ToggleGroup m_Group;
         public bool m_IsOn;
 
@@ -216,18 +182,5 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
-
-        public void SetAllTogglesOff()
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in toggles.ToArray())
-            {
-                t.isOn = false;
-            }
-            allowSwitchOff = old;
-        }
     }
 }

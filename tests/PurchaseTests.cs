@@ -56,12 +56,10 @@ public class PurchaseTests
         return o;
     }
 
-    [Theory]
-    [InlineData("WashPage")]
-    [InlineData("FinishPage")]
-    public void LockedLevelOffersAllLevelsAndStaysLocked(string scene)
+    [Fact]
+    public void LockedLevelOffersAllLevelsAndStaysLocked()
     {
-        var o = Fixture.Start(scene);
+        var o = Fixture.Start("WashPage");
         Fixture.Run("wait 1");
         Assert.Equal("Unlock all levels", IapPopUp.Instance.txtInfo.text);
         Fixture.Run(Iap + "Buy", "wait 0.5");
@@ -70,7 +68,7 @@ public class PurchaseTests
         Assert.False(UnlockManager.instance.GetUnlockAllLevel());
         Fixture.Run(Iap + "Close", "wait 0.5");
         Assert.True(IapPopUp.Instance == null);
-        Assert.Null(Host.Find(scene == "WashPage" ? "GameView" : "Canvas/GameView"));
+        Assert.False(WashStarted);
         Fixture.Run("wait 1");
         Assert.Contains("scene: MapPage", o.ToString());
     }

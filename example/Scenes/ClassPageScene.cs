@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Host;
 
@@ -9,14 +8,10 @@ static class ClassPageScene
 {
     public static void Build()
     {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
-        canvas.transform.localScale = Vector3.one * 0.01f;
-        ClassPageManager page = Add<ClassPageManager>(canvas);
-        page.levelfinishParticle = Child<ParticleSystem>("LevelFinish", canvas.transform);
-        page.quanpingParticle = Child<ParticleSystem>("Quanping", canvas.transform);
-        page.quanpingsmallParticle = Child<ParticleSystem>("QuanpingSmall", canvas.transform);
+        ClassPageManager page = LevelPage<ClassPageManager>();
+        Transform canvas = page.transform;
 
-        ClassGameViewController view = Add<ClassGameViewController>(UI("GameView", canvas.transform));
+        ClassGameViewController view = Add<ClassGameViewController>(UI("GameView", canvas));
         page.gameViewController = view;
         Transform v = view.transform;
         Collider2D board = Spot("Board", v, 0, 350, 200);
@@ -24,29 +19,24 @@ static class ClassPageScene
         Collider2D desk = Spot("Desk", v, 500, 350, 200);
         Collider2D spot = Spot("Spot", v, 300, 50);
         GameObject arrow = UI("Arrow", v);
-        Pos(arrow, 300, 150);
         arrow.SetActive(false);
         Collider2D[] puddles = Enumerable.Range(1, 4).Select(i => Spot("Puddle" + i, v, -400 + 200 * i, -400)).ToArray();
+        // The mop fades a puddle (its Slot) and pulses its water (first child).
         foreach (Collider2D p in puddles)
         {
             Add<Bone2D.Slot>(p.gameObject);
-            UI("Water", p.transform, typeof(Image));
+            UI("Water", p.transform);
         }
-        view.handUI = UI("HandUI", v, typeof(Image)).GetComponent<RectTransform>();
+        view.handUI = Rect("HandUI", v, 0, 0);
         view.handUI.gameObject.SetActive(false);
 
-        ClassUIController ui = Add<ClassUIController>(UI("UI", canvas.transform));
+        ClassUIController ui = Add<ClassUIController>(UI("UI", canvas));
         page.uiController = ui;
-        Pos(ui.gameObject, -800, 0);
-        ui.btnHome = UI("Home", ui.transform).GetComponent<RectTransform>();
-        ui.btnStore = UI("Store", ui.transform).GetComponent<RectTransform>();
-        ui.btnMoregame = UI("Moregame", ui.transform).GetComponent<RectTransform>();
-        ui.firstBar = UI("FirstBar", ui.transform).GetComponent<RectTransform>();
-        ui.firstBar.anchoredPosition = new Vector2(-90, 0);
-        ui.secondBar = UI("SecondBar", ui.transform).GetComponent<RectTransform>();
-        UI("Content", UI("Viewport", UI("ScrollBar", ui.secondBar).transform).transform);
+        ui.transform.localPosition = new Vector3(-800, 0, 0);
+        TopButtons(ui);
+        ui.firstBar = FirstBar(ui.transform);
+        ui.secondBar = SecondBar(ui.transform);
         Transform bar = ui.firstBar;
-        UI("Bg", bar);
         CollisionTriggerTool trashCan = null;
         view.tools = new[]
         {
@@ -75,20 +65,13 @@ static class ClassPageScene
             UI("Show", t.transform).SetActive(false);
         }
 
-        BottomText bottom = Add<BottomText>(UI("BottomText", canvas.transform));
-        bottom.panel = UI("Panel", bottom.transform);
-        bottom.headIcon = UI("Head", bottom.panel.transform, typeof(Image)).GetComponent<Image>();
-        bottom.headIcon.transform.localPosition = new Vector3(-700, 0, 0);
-        bottom.text = UI("Text", bottom.panel.transform, typeof(Text)).GetComponent<Text>();
-        Btn("Next", bottom.panel.transform, bottom.OnClickNext);
-
         Level5Story story = Add<Level5Story>(UI("Story", v));
         view.story = story;
-        story.bottomText = bottom;
+        story.bottomText = Bottom(canvas);
         story.dialogueCsv = Text("Dialogue/Level5Story");
         story.headIcons = new[] { Resources.Load<Sprite>("Level5/head_girl"), Resources.Load<Sprite>("Level5/head_teacher") };
         story.mainArmature = Arm("Main", story.transform, Enumerable.Range(0, 10).Select(i => "story" + i).ToArray(), 2f);
-        Btn("SkipBtn", canvas.transform, story.SkipAll);
+        Btn("SkipBtn", canvas, story.SkipAll);
         view.gameObject.SetActive(false);
     }
 
@@ -99,31 +82,27 @@ static class ClassPageScene
 
         KillPopupController kill = Popup<KillPopupController>("KillPopup");
         Transform c = kill.container;
-        kill.secondContent = UI("SecondContent", c).GetComponent<RectTransform>();
-        kill.secondContent.anchoredPosition = new Vector2(0, -420);
-        kill.cleanrIcons = UI("CleanrIcons", c).GetComponent<RectTransform>();
+        kill.secondContent = Rect("SecondContent", c, 0, -420);
+        kill.cleanrIcons = Rect("CleanrIcons", c, 0, 0);
         kill.cleanrIcons.sizeDelta = new Vector2(450, 150);
         for (int i = 0; i < 3; i++)
         {
-            GameObject icon = Btn("Spray" + (i + 1), kill.cleanrIcons, null).gameObject;
-            Pos(icon, -150 + 150 * i, 0);
-            icon.GetComponent<Button>().onClick.AddPersistentListener<GameObject>(kill.Change, icon);
+            SelfBtn("Spray" + (i + 1), kill.cleanrIcons, kill.Change);
         }
         Collider2D[] insects = Enumerable.Range(0, 5)
             .Select(i => Spot("insect" + (i + 1), c, -400 + 200 * i, i == 2 ? 250 : i % 2 == 1 ? 200 : 100)).ToArray();
         CollisionTriggerTool clearn = Tool("Clearn", c, 0, -250, kill.KillHover, insects);
-        kill.clearn = clearn.GetComponent<RectTransform>();
+        kill.clearn = (RectTransform)clearn.transform;
         Bone2D.Slot spray = Arm("Armature", clearn.transform, new[] { "idle", "spray" }, 1f, "insectifuge_1")
             .transform.Find("slots/insectifuge_1").GetComponent<Bone2D.Slot>();
         for (int i = 1; i <= 3; i++)
         {
-            UI("Spray" + i, spray.transform, typeof(Image));
+            UI("Spray" + i, spray.transform);
         }
         clearn.gameObject.SetActive(false);
-        kill.handUI = UI("HandUI", c, typeof(Image)).GetComponent<RectTransform>();
+        kill.handUI = Rect("HandUI", c, 0, 0);
         kill.handUI.gameObject.SetActive(false);
-        kill.handUIPos = UI("HandUIPos", c).GetComponent<RectTransform>();
-        kill.handUIPos.anchoredPosition = new Vector2(-400, 100);
+        kill.handUIPos = Rect("HandUIPos", c, -400, 100);
     }
 
     // A jigsaw popup: piece i goes straight up onto spot i.
@@ -137,30 +116,8 @@ static class ClassPageScene
         }).ToArray();
     }
 
-    static CollisionTriggerTool Tool(string name, Transform parent, float x, float y, UnityAction<CollisionTriggerTool> hover, params Collider2D[] targets)
-    {
-        GameObject go = UI(name, parent, typeof(Image), typeof(UGUIDrag));
-        Pos(go, x, y);
-        CollisionTriggerTool tool = Add<CollisionTriggerTool>(go);
-        tool.targets.AddRange(targets);
-        if (hover != null)
-        {
-            On(tool.onHover, hover);
-        }
-        return tool;
-    }
-
     static Collider2D Spot(string name, Transform parent, float x, float y, float size = 100)
     {
-        GameObject go = UI(name, parent);
-        Pos(go, x, y);
-        BoxCollider2D box = Add<BoxCollider2D>(go);
-        box.size = new Vector2(size, size);
-        return box;
-    }
-
-    static void Pos(GameObject go, float x, float y)
-    {
-        go.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
+        return Box(name, parent, x, y, size, typeof(RectTransform));
     }
 }

@@ -7,8 +7,9 @@ static class CommonPrefabs
 {
     public static void Prefabs()
     {
-        Add<PelriVik.Loading>(Prefab("Loading", typeof(RectTransform), typeof(Canvas)));
-        Prefab("BlockLayer2", typeof(RectTransform), typeof(Image));
+        Prefab("Loading", typeof(PelriVik.Loading));
+        Prefab("BlockLayer2");
+        Prefab("StarAnimImage");
 
         ConfirmPopUpController confirm = Popup<ConfirmPopUpController>("ConfirmPopUp");
         confirm.txtInfo = UI("txtInfo", confirm.container, typeof(Text)).GetComponent<Text>();
@@ -20,10 +21,18 @@ static class CommonPrefabs
         Btn("Buy", iap.container, iap.OnClickBuy);
         Btn("Close", iap.container, iap.OnClickClose);
 
+        PresentPopupController present = Popup<PresentPopupController>("PresentPopup");
+        present.presents = Add<DisplayGameObjects>(UI("Presents", present.container));
+        for (int i = 0; i < 5; i++)
+        {
+            UI("Present" + (i + 1), present.presents.transform);
+        }
+        Btn("Close", present.container, present.Close);
+
         CheckListPopup checklist = Popup<CheckListPopup>("MakeupChecklistPopup");
         GameObject item = UI("Item", UI("List", checklist.container).transform);
         UI("Icon", item.transform, typeof(Image));
-        UI("Tick", item.transform, typeof(Image));
+        UI("Tick", item.transform);
         item.SetActive(false);
         checklist.itemTemplate = item.GetComponent<RectTransform>();
         Btn("Close", checklist.container, checklist.Close);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using static Host;
 
 // Test scene for parts no page holds: two closing stories (inactive until started), the pump, and a
@@ -8,13 +7,8 @@ static class ComponentsScene
 {
     public static void Build()
     {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
-        BottomText bottom = Add<BottomText>(UI("BottomText", canvas.transform));
-        bottom.panel = UI("Panel", bottom.transform);
-        bottom.headIcon = Add<Image>(UI("Head", bottom.panel.transform));
-        bottom.headIcon.transform.localPosition = new Vector3(-7, -4.5f, 0);
-        bottom.text = Add<Text>(UI("Text", bottom.panel.transform));
-        Btn("Next", bottom.panel.transform, bottom.OnClickNext);
+        GameObject canvas = UI("Canvas", null);
+        BottomText bottom = Bottom(canvas.transform);
         Sprite[] heads = { Resources.Load<Sprite>("Story/head_mia"), Resources.Load<Sprite>("Story/head_friend") };
         Transform stories = Obj("Stories").transform;
 
@@ -36,13 +30,9 @@ static class ComponentsScene
         Add<SpriteTouch>(pump);
         Add<Inflator>(pump).touchEnable = true;
 
-        GameObject tool = UI("Tool", canvas.transform, typeof(UGUIDrag), typeof(CollisionTriggerTool));
-        tool.transform.localPosition = new Vector3(-5, -2, 0);
-        CollisionTriggerTool trigger = tool.GetComponent<CollisionTriggerTool>();
-        trigger.targets.Add(Target("Target", new Vector3(3, 0, 0)));
-        Collider2D target3 = Target("Target3", new Vector3(3, -3, 0));
+        Collider2D target3 = Target("Target3", -3);
         Add<HandleTarget3>(target3.gameObject);
-        trigger.targets.Add(target3);
+        Tool("Tool", canvas.transform, -5, -2, null, Target("Target", 0), target3);
     }
 
     static T Story<T>(string name, Transform parent, BottomText bottom, Sprite[] heads) where T : LevelStoryBase
@@ -63,10 +53,9 @@ static class ComponentsScene
     }
 
     // A target whose arrow (child "Arrow") shows while a tool that can reach it is dragged.
-    static Collider2D Target(string name, Vector3 position)
+    static Collider2D Target(string name, float y)
     {
-        BoxCollider2D box = Add<BoxCollider2D>(Obj(name));
-        box.transform.localPosition = position;
+        BoxCollider2D box = Box(name, null, 3, y, 1);
         GameObject arrow = Obj("Arrow", box.transform);
         arrow.SetActive(false);
         Add<HandleTarget>(box.gameObject).arrow = arrow;

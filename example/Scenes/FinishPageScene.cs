@@ -8,12 +8,11 @@ static class FinishPageScene
     // The page sits on the canvas, so the lock's IapPopUp opens under Canvas.
     public static void Build()
     {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
+        GameObject canvas = UI("Canvas", null);
         FinishPageManager page = Add<FinishPageManager>(canvas);
 
         FinishGameViewController view = page.gameViewController = Add<FinishGameViewController>(UI("GameView", canvas.transform));
         Level6Story story = view.story = Add<Level6Story>(UI("Story", view.transform));
-        view.mainArmature = Arm("Main", view.transform, new[] { "idle" });
         story.StoryArmature = Arm("StoryArmature", story.transform, Enumerable.Range(0, 8).Select(i => "story" + i).ToArray());
         story.MiaArmature = Arm("MiaArmature", story.transform, Enumerable.Range(0, 9).Select(i => "mia" + i).ToArray());
         story.MiaArmature.gameObject.SetActive(false);
@@ -27,24 +26,9 @@ static class FinishPageScene
         story.nextText = UI("Text", story.nextDisplay, typeof(Text)).GetComponent<Text>();
         view.gameObject.SetActive(false);
 
-        BottomText bar = story.bottomText = Add<BottomText>(UI("BottomText", canvas.transform));
-        bar.panel = UI("Panel", bar.transform);
-        bar.headIcon = UI("Head", bar.panel.transform, typeof(Image)).GetComponent<Image>();
-        bar.headIcon.transform.localPosition = new Vector3(-600, 0, 0);
-        bar.text = UI("Text", bar.panel.transform, typeof(Text)).GetComponent<Text>();
-        Btn("NextLine", bar.panel.transform, bar.OnClickNext);
+        story.bottomText = Bottom(canvas.transform, "NextLine");
         Btn("SkipBtn", canvas.transform, story.SkipAll);
 
-        FinishUIController ui = page.uiController = Add<FinishUIController>(UI("Top", canvas.transform));
-        ui.btnHome = Btn("Home", ui.transform, null).GetComponent<RectTransform>();
-        ui.btnStore = Btn("Store", ui.transform, null).GetComponent<RectTransform>();
-        ui.btnMoregame = Btn("More", ui.transform, null).GetComponent<RectTransform>();
-        ui.handTip = UI("HandTip", ui.transform).GetComponent<RectTransform>();
-        UI("Hand", ui.handTip, typeof(Image));
-        ui.handTip.gameObject.SetActive(false);
-        foreach (RectTransform b in new[] { ui.btnHome, ui.btnStore, ui.btnMoregame })
-        {
-            b.anchoredPosition = new Vector2(b.anchoredPosition.x, 100);
-        }
+        TopButtons(page.uiController = Add<FinishUIController>(UI("Top", canvas.transform)));
     }
 }

@@ -9,7 +9,7 @@ static class HomePageScene
     // The page sits on the canvas, so popups (opened under the page) are children of Canvas.
     public static void Build()
     {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
+        GameObject canvas = UI("Canvas", null);
         HomePageManager page = Add<HomePageManager>(canvas);
         Transform buttons = UI("Buttons", canvas.transform).transform;
         page.btnPrivacy = Small("Privacy", buttons, page.OnClickPrivacy);
@@ -19,12 +19,10 @@ static class HomePageScene
         page.btnStore = Small("Store", buttons, null);
         page.btnReset = Small("Reset", buttons, page.OnClickReset);
         page.btnMore = Small("More", buttons, null);
-        page.bg = Add<SpriteRenderer>(Obj("bg"));
         page.logo = Obj("Logo", null, typeof(LogoController));
         Arm("Armature", page.logo.transform, new[] { "logo" }, 2f);
         page.logo.SetActive(false);
         page.anim = Arm("Anim", null, Enumerable.Range(0, 11).Select(i => "anim" + i).ToArray(), 3f);
-        page.iosPrivacyUrl = "https://www.example.com/privacy-ios";
         page.androidPrivacyUrl = "https://www.example.com/privacy";
     }
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using static Host;
 
@@ -9,7 +8,7 @@ static class MapPageScene
     // The page sits on the canvas, so the rate-us popup opens under Canvas.
     public static void Build()
     {
-        GameObject canvas = UI("Canvas", null, typeof(Canvas));
+        GameObject canvas = UI("Canvas", null);
         MapPageManager page = Add<MapPageManager>(canvas);
         MapPageViewController view = page.viewController = Add<MapPageViewController>(UI("Map", canvas.transform));
         view.levelScenes = Levels;
@@ -19,13 +18,8 @@ static class MapPageScene
         {
             int level = i + 1;
             view.levelButtons[i] = Btn("Level" + level, view.transform, () => view.OnClickLevel(level)).GetComponent<RectTransform>();
-            view.levelButtons[i].anchoredPosition = new Vector2(-750 + 300 * i, 0);
             view.levelLocks[i] = UI("Lock", view.levelButtons[i]);
         }
-        MapUIController ui = page.uiController = Add<MapUIController>(UI("Top", canvas.transform));
-        RectTransform[] top = new[] { "Home", "Store", "More" }.Select(n => Btn(n, ui.transform, null).GetComponent<RectTransform>()).ToArray();
-        ui.btnHome = top[0];
-        ui.btnStore = top[1];
-        ui.btnMoregame = top[2];
+        TopButtons(page.uiController = Add<MapUIController>(UI("Top", canvas.transform)));
     }
 }
