@@ -121,8 +121,7 @@ public class Level4Tests
         Fixture.Run("wait 1", "click Canvas/SkipBtn", "wait 3");
         Assert.DoesNotContain("sound: Sounds/LV4/alarm", output.ToString());
         Slot Hair(string name) => View.story.mainArmatureStandby.transform.Find("slots/" + name).GetComponent<Slot>();
-        WashPageManager.Instance.uiController.ShowHairPopup(null);
-        Fixture.Run("wait 0.5", "click Canvas/HairPopup(Clone)/container/Two");
+        Fixture.Run("click Canvas/UI/HairPopupBtn", "wait 0.5", "click Canvas/HairPopup(Clone)/container/Two");
         Assert.False(Hair("Mhair0").gameObject.activeSelf);
         Assert.Equal(0, Hair("Mhiar0_1").displayIndex);
         Fixture.Run("click Canvas/HairPopup(Clone)/container/One");

@@ -34,13 +34,13 @@ static class CleanPageScene
         {
             foam.size = Vector2.one * 0.6f;
         }
-        // The plier twists a thorn's first child; HandleTarget3 shows its Arrow.
+        // The plier twists a thorn's first child; HandleTarget shows and hides its Arrow.
         BoxCollider2D[] thorns = { Box("Thorn1", view.container, 0.6f, 1.2f, 0.6f), Box("Thorn2", view.container, 0.6f, 0, 0.6f) };
         foreach (BoxCollider2D thorn in thorns)
         {
             Add<HandleTarget3>(thorn.gameObject);
             Obj("Thorn", thorn.transform);
-            Obj("Arrow", thorn.transform);
+            Add<HandleTarget>(thorn.gameObject).arrow = Obj("Arrow", thorn.transform);
         }
         BoxCollider2D[] splinters = { Box("Piece", slots.GetChild(2), 1.6f, 1.2f, 0.6f), Box("Piece", slots.GetChild(3), 1.6f, 0, 0.6f) };
         BoxCollider2D rash = Box("Spot", slots.GetChild(4), -1.6f, 0.6f, 0.6f);

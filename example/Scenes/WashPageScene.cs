@@ -73,6 +73,8 @@ static class WashPageScene
             On(toggle.onValueChanged, on => { if (on) style(); });
         }
         ui.SecondIcons = new[] { styles };
+        Button hairPopupBtn = Btn("HairPopupBtn", ui.transform, null);
+        hairPopupBtn.onClick.AddPersistentListener<Transform>(ui.ShowHairPopup, hairPopupBtn.transform);
 
         // ShowMouseRedBar shows the first bar of the second child (Icons).
         ui.mouseRed = Rect("MouseRed", ui.transform, 0, -200);
