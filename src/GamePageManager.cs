@@ -29,7 +29,7 @@ public class GamePageManager : BasePageManager
 
     /// <summary>
     /// Runs start at once when the levels are unlocked; otherwise offers all levels and runs start
-    /// only once that purchase has completed. Closing the offer goes back to the map.
+    /// only once that purchase has completed.
     /// </summary>
     public void ShowSceneLock(string level, Action start)
     {
@@ -38,7 +38,7 @@ public class GamePageManager : BasePageManager
             start();
             return;
         }
-        IapPopUp.Show(IapPopUp.IapShopType.Full_Level, start, () => Loading.Create("MapPage"));
+        IapPopUp.Show(IapPopUp.IapShopType.Full_Level, start);
     }
 
     /// <summary>

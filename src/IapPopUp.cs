@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Offers one product and buys it through the store. When the store reports the purchase it
-/// closes and calls back; closed without a purchase, it calls the cancel callback instead.
+/// closes and calls back.
 /// </summary>
 public class IapPopUp : BasePopUp
 {
@@ -22,13 +22,12 @@ public class IapPopUp : BasePopUp
 
     IapShopType m_ShopType;
     Action m_Bought;
-    Action m_Cancelled;
     bool m_IsBought;
 
     /// <summary>
     /// While an offer is open, a second call returns it unchanged.
     /// </summary>
-    public static IapPopUp Show(IapShopType shopType, Action bought = null, Action cancelled = null)
+    public static IapPopUp Show(IapShopType shopType, Action bought = null)
     {
         if (Instance != null)
         {
@@ -37,7 +36,6 @@ public class IapPopUp : BasePopUp
         Instance = Show<IapPopUp>("IapPopUp");
         Instance.m_ShopType = shopType;
         Instance.m_Bought = bought;
-        Instance.m_Cancelled = cancelled;
         return Instance;
     }
 
@@ -86,15 +84,6 @@ public class IapPopUp : BasePopUp
         if (m_Bought != null)
         {
             m_Bought();
-        }
-    }
-
-    protected override void OnClose()
-    {
-        base.OnClose();
-        if (!m_IsBought && m_Cancelled != null)
-        {
-            m_Cancelled();
         }
     }
 }

@@ -19,7 +19,7 @@ public class Level3Tests
         Assert.Equal("Unlock all levels", IapPopUp.Instance.txtInfo.text);
         Assert.Null(Host.Find("GameView"));
         Fixture.Run("click Canvas/IapPopUp(Clone)/container/Close", "wait 2");
-        Assert.Contains("scene: MapPage", output.ToString());
+        Assert.Null(Host.Find("GameView"));
         Assert.DoesNotContain("sound: Vo/story3_01", output.ToString());
     }
 

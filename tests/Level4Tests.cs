@@ -35,7 +35,7 @@ public class Level4Tests
         Assert.False(View.gameObject.activeSelf);
         Assert.DoesNotContain("sound: Sounds/LV4/alarm", output.ToString());
         Fixture.Run("click Canvas/IapPopUp(Clone)/container/Close", "wait 2");
-        Assert.Contains("scene: MapPage", output.ToString());
+        Assert.False(View.gameObject.activeSelf);
     }
 
     [Fact]

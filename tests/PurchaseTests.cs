@@ -66,11 +66,9 @@ public class PurchaseTests
         Assert.Contains("store: buy " + UnlockManager.all_level + " not bought", o.ToString());
         Assert.True(IapPopUp.Instance != null);
         Assert.False(UnlockManager.instance.GetUnlockAllLevel());
-        Fixture.Run(Iap + "Close", "wait 0.5");
+        Fixture.Run(Iap + "Close", "wait 1.5");
         Assert.True(IapPopUp.Instance == null);
         Assert.False(WashStarted);
-        Fixture.Run("wait 1");
-        Assert.Contains("scene: MapPage", o.ToString());
     }
 
     [Fact]
