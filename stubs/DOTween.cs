@@ -436,7 +436,7 @@ namespace DG.Tweening
             return new Tweener(target, duration, tw =>
             {
                 Vector3 from = target.position;
-                Vector3 to = tw.isRelative ? Shortcuts.Add(from, endValue) : endValue;
+                Vector3 to = tw.isRelative ? from + endValue : endValue;
                 return p =>
                 {
                     float hop = p * numJumps - (float)Math.Floor(p * numJumps);
@@ -491,34 +491,30 @@ namespace DG.Tweening
 
     internal static class Shortcuts
     {
-        internal static Tweener FloatTo(UnityEngine.Object target, Func<float> get, Action<float> set, float end, float duration)
+        // Reads the start when the tween starts (end is added to it when relative) and sets the value between.
+        static Tweener To<T>(UnityEngine.Object target, Func<T> get, Action<T> set, T end, float duration, Func<T, T, T> add, Func<T, T, float, T> lerp)
         {
             return new Tweener(target, duration, tw =>
             {
-                float from = get();
-                float to = tw.isRelative ? from + end : end;
-                return p => set(from + (to - from) * p);
+                T from = get();
+                T to = tw.isRelative ? add(from, end) : end;
+                return p => set(lerp(from, to, p));
             });
+        }
+
+        internal static Tweener FloatTo(UnityEngine.Object target, Func<float> get, Action<float> set, float end, float duration)
+        {
+            return To(target, get, set, end, duration, (a, b) => a + b, (a, b, p) => a + (b - a) * p);
         }
 
         internal static Tweener Vector2To(UnityEngine.Object target, Func<Vector2> get, Action<Vector2> set, Vector2 end, float duration)
         {
-            return new Tweener(target, duration, tw =>
-            {
-                Vector2 from = get();
-                Vector2 to = tw.isRelative ? new Vector2(from.x + end.x, from.y + end.y) : end;
-                return p => set(new Vector2(from.x + (to.x - from.x) * p, from.y + (to.y - from.y) * p));
-            });
+            return To(target, get, set, end, duration, (a, b) => a + b, Vector2.LerpUnclamped);
         }
 
         internal static Tweener Vector3To(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
         {
-            return new Tweener(target, duration, tw =>
-            {
-                Vector3 from = get();
-                Vector3 to = tw.isRelative ? Add(from, end) : end;
-                return p => set(Lerp(from, to, p));
-            });
+            return To(target, get, set, end, duration, (a, b) => a + b, Lerp);
         }
 
         // Fast turns the short way round unless relative; FastBeyond360 goes to the angles as given.
@@ -527,7 +523,7 @@ namespace DG.Tweening
             return new Tweener(target, duration, tw =>
             {
                 Vector3 from = get();
-                Vector3 to = tw.isRelative ? Add(from, end) : end;
+                Vector3 to = tw.isRelative ? from + end : end;
                 if (mode == RotateMode.Fast && !tw.isRelative)
                 {
                     to = new Vector3(from.x + Shortest(to.x - from.x), from.y + Shortest(to.y - from.y), from.z + Shortest(to.z - from.z));
@@ -538,22 +534,13 @@ namespace DG.Tweening
 
         internal static Tweener ColorTo(UnityEngine.Object target, Func<Color> get, Action<Color> set, Color end, float duration)
         {
-            return new Tweener(target, duration, tw =>
-            {
-                Color a = get();
-                Color b = tw.isRelative ? new Color(a.r + end.r, a.g + end.g, a.b + end.b, a.a + end.a) : end;
-                return p => set(new Color(a.r + (b.r - a.r) * p, a.g + (b.g - a.g) * p, a.b + (b.b - a.b) * p, a.a + (b.a - a.a) * p));
-            });
-        }
-
-        internal static Vector3 Add(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+            return To(target, get, set, end, duration, (a, b) => a + b,
+                (a, b, p) => new Color(a.r + (b.r - a.r) * p, a.g + (b.g - a.g) * p, a.b + (b.b - a.b) * p, a.a + (b.a - a.a) * p));
         }
 
         internal static Vector3 Lerp(Vector3 a, Vector3 b, float p)
         {
-            return new Vector3(a.x + (b.x - a.x) * p, a.y + (b.y - a.y) * p, a.z + (b.z - a.z) * p);
+            return a + (b - a) * p;
         }
 
         static float Shortest(float delta)

@@ -15,6 +15,7 @@ namespace UnityEngine
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
         static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        static Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
         internal static string pendingScene;
         internal static bool building;
         static bool inEndOfFrame;
@@ -35,13 +36,12 @@ namespace UnityEngine
                 Time.deltaTime = deltaTime;
                 time += deltaTime;
                 Input.BeginFrame();
-                Sync();
-                foreach (Behaviour b in Behaviours())
+                foreach (Behaviour b in ActiveComponents<Behaviour>())
                 {
                     if (b.enabledState && !b.started)
                     {
                         b.started = true;
-                        object r = Call(b, "Start", null);
+                        object r = Call(b, "Start");
                         if (r is IEnumerator e && b is MonoBehaviour m)
                         {
                             StartCoroutine(m, e, null);
@@ -50,9 +50,9 @@ namespace UnityEngine
                 }
                 Physics2D.CheckTriggers();
                 Message("Update");
-                foreach (Behaviour b in Behaviours())
+                foreach (Animator a in ActiveComponents<Animator>())
                 {
-                    if (b is Animator a && b.enabledState)
+                    if (a.enabledState)
                     {
                         a.Tick(deltaTime);
                     }
@@ -129,26 +129,17 @@ namespace UnityEngine
             Resetting?.Invoke();
         }
 
-        static List<Behaviour> Behaviours()
-        {
-            List<Behaviour> list = new List<Behaviour>();
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    list.AddRange(go.components.OfType<Behaviour>());
-                }
-            }
-            return list;
-        }
+        // The components of type T on the active objects among gos (all objects if none given).
+        internal static List<T> ActiveComponents<T>(IEnumerable<GameObject> gos = null) =>
+            (gos ?? objects).Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
 
         static void Message(string name)
         {
-            foreach (Behaviour b in Behaviours())
+            foreach (Behaviour b in ActiveComponents<Behaviour>())
             {
                 if (b.enabledState && b.started && !b.destroyed)
                 {
-                    Call(b, name, null);
+                    Call(b, name);
                 }
             }
         }
@@ -173,21 +164,22 @@ namespace UnityEngine
             return found;
         }
 
-        internal static object Call(object target, string name, object arg)
+        // The method taking one argument when one is given, else none; failing that, the other.
+        internal static MethodInfo FindReceiver(Type type, string name, bool withArg) =>
+            FindMethod(type, name, withArg ? 1 : 0) ?? FindMethod(type, name, withArg ? 0 : 1);
+
+        internal static object Call(object target, string name)
         {
             MethodInfo m = FindMethod(target.GetType(), name, 0);
-            if (m == null)
-            {
-                return null;
-            }
-            return Invoke(m, target, new object[0]);
+            return m == null ? null : Invoke(m, target, null);
         }
 
-        internal static object Invoke(MethodInfo m, object target, object[] args)
+        // Passes arg if the method takes one.
+        internal static object Invoke(MethodInfo m, object target, object arg)
         {
             try
             {
-                return m.Invoke(target, args);
+                return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : new object[0]);
             }
             catch (TargetInvocationException e)
             {
@@ -208,15 +200,10 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                MethodInfo m0 = FindMethod(c.GetType(), name, 0);
-                MethodInfo m1 = FindMethod(c.GetType(), name, 1);
-                if (m1 != null && (hasValue || m0 == null))
+                MethodInfo m = FindReceiver(c.GetType(), name, hasValue);
+                if (m != null)
                 {
-                    Invoke(m1, c, new object[] { value });
-                }
-                else if (m0 != null)
-                {
-                    Invoke(m0, c, new object[0]);
+                    Invoke(m, c, value);
                 }
             }
         }
@@ -232,12 +219,12 @@ namespace UnityEngine
             if (!b.awoken)
             {
                 b.awoken = true;
-                Call(b, "Awake", null);
+                Call(b, "Awake");
             }
             if (b.enabled && !b.enabledState && !b.destroyed && b.go.activeInHierarchy)
             {
                 b.enabledState = true;
-                Call(b, "OnEnable", null);
+                Call(b, "OnEnable");
             }
         }
 
@@ -246,8 +233,18 @@ namespace UnityEngine
             if (b.enabledState)
             {
                 b.enabledState = false;
-                Call(b, "OnDisable", null);
+                Call(b, "OnDisable");
             }
+        }
+
+        // Stops a behaviour's coroutines and runs its OnDisable.
+        static void Stop(Behaviour b)
+        {
+            if (b is MonoBehaviour m)
+            {
+                StopCoroutines(m, c => true);
+            }
+            DisableBehaviour(b);
         }
 
         static IEnumerable<GameObject> Hierarchy(GameObject root)
@@ -262,46 +259,45 @@ namespace UnityEngine
             }
         }
 
-        internal static void Activate(GameObject root)
+        static void Activate(GameObject root)
         {
-            foreach (GameObject g in Hierarchy(root).ToList())
+            foreach (Behaviour b in ActiveComponents<Behaviour>(Hierarchy(root)))
             {
-                if (g.activeInHierarchy)
-                {
-                    foreach (Behaviour b in g.components.OfType<Behaviour>().ToArray())
-                    {
-                        WakeBehaviour(b);
-                    }
-                }
+                WakeBehaviour(b);
             }
         }
 
-        internal static void Deactivate(GameObject root)
+        static void Deactivate(GameObject root)
         {
             foreach (GameObject g in Hierarchy(root).ToList())
             {
                 foreach (Behaviour b in g.components.OfType<Behaviour>().ToArray())
                 {
-                    if (b is MonoBehaviour m)
-                    {
-                        StopCoroutines(m, c => true);
-                    }
-                    DisableBehaviour(b);
+                    Stop(b);
                 }
             }
         }
 
+        // Wakes or disables the behaviours under go when a change turned it on or off in the hierarchy.
+        internal static void ActiveChanged(GameObject go, bool was)
+        {
+            bool now = go.activeInHierarchy;
+            if (was && !now)
+            {
+                Deactivate(go);
+            }
+            else if (!was && now && Immediate)
+            {
+                Activate(go);
+            }
+        }
+
+        // Wakes what a scene builder built (nothing wakes while building).
         internal static void Sync()
         {
-            foreach (GameObject go in objects.ToArray())
+            foreach (Behaviour b in ActiveComponents<Behaviour>())
             {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    foreach (Behaviour b in go.components.OfType<Behaviour>().ToArray())
-                    {
-                        WakeBehaviour(b);
-                    }
-                }
+                WakeBehaviour(b);
             }
         }
 
@@ -315,10 +311,12 @@ namespace UnityEngine
             }
         }
 
+        static bool Due(double at) => at <= time + 1e-4;
+
         static void ProcessDestroyQueue()
         {
-            List<KeyValuePair<Object, double>> due = destroyQueue.Where(p => p.Value <= time + 1e-4).ToList();
-            destroyQueue.RemoveAll(p => p.Value <= time + 1e-4);
+            List<KeyValuePair<Object, double>> due = destroyQueue.FindAll(p => Due(p.Value));
+            destroyQueue.RemoveAll(p => Due(p.Value));
             foreach (KeyValuePair<Object, double> p in due)
             {
                 DestroyNow(p.Key);
@@ -341,7 +339,7 @@ namespace UnityEngine
                     {
                         if (b.awoken)
                         {
-                            Call(b, "OnDestroy", null);
+                            Call(b, "OnDestroy");
                         }
                     }
                 }
@@ -363,14 +361,10 @@ namespace UnityEngine
             {
                 if (c is Behaviour b)
                 {
-                    if (b is MonoBehaviour m)
-                    {
-                        StopCoroutines(m, x => true);
-                    }
-                    DisableBehaviour(b);
+                    Stop(b);
                     if (b.awoken)
                     {
-                        Call(b, "OnDestroy", null);
+                        Call(b, "OnDestroy");
                     }
                 }
                 c.destroyed = true;
@@ -466,17 +460,13 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (w is WaitForSeconds s)
+            if (w is WaitForSeconds)
             {
-                return time + 1e-4 >= co.resumeTime;
+                return Due(co.resumeTime);
             }
             if (w is Coroutine c)
             {
                 return c.done;
-            }
-            if (w is AsyncOperation a)
-            {
-                return a.isDone;
             }
             if (w is CustomYieldInstruction y)
             {
@@ -505,7 +495,6 @@ namespace UnityEngine
                     Advance(co);
                 }
             }
-            coroutines.RemoveAll(c => c.done);
         }
 
         static void Advance(Coroutine co)
@@ -581,13 +570,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Transform parent)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-                copy.id = new Object().id;
-                return copy;
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>();
             bool wasBuilding = building;
             building = true;
@@ -647,21 +630,33 @@ namespace UnityEngine
             return g;
         }
 
+        // A type's instance fields, its own and its bases' below Component (or object).
+        static FieldInfo[] Fields(Type type)
+        {
+            if (!fields.TryGetValue(type, out FieldInfo[] found))
+            {
+                List<FieldInfo> list = new List<FieldInfo>();
+                for (Type t = type; t != typeof(Component) && t != typeof(object); t = t.BaseType)
+                {
+                    list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+                }
+                found = fields[type] = list.ToArray();
+            }
+            return found;
+        }
+
         static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+            foreach (FieldInfo f in Fields(from.GetType()))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))
-                    {
-                        continue;
-                    }
-                    object v = f.GetValue(from);
-                    if (Copyable(v))
-                    {
-                        f.SetValue(to, CloneValue(v, map));
-                    }
+                    continue;
+                }
+                object v = f.GetValue(from);
+                if (Copyable(v))
+                {
+                    f.SetValue(to, CloneValue(v, map));
                 }
             }
         }
@@ -713,12 +708,9 @@ namespace UnityEngine
             if (OwnSerializable(v.GetType()))
             {
                 object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
-                for (Type t = v.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in Fields(v.GetType()))
                 {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        f.SetValue(n, CloneValue(f.GetValue(v), map));
-                    }
+                    f.SetValue(n, CloneValue(f.GetValue(v), map));
                 }
                 return n;
             }

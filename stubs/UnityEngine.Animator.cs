@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement so the game's scripts run on this machine.
+// Stand-in for the Unity engine (UnityEngine): the Animator, its states with exit-time transitions, and their clips.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,7 +22,7 @@ namespace UnityEngine
         internal float stateTime;
         internal float stateLength;
 
-        public bool IsName(string name) => stateName != null && (stateName == name || stateName.EndsWith("." + name));
+        public bool IsName(string name) => stateName != null && Animator.NameIs(stateName, name);
         public float normalizedTime => stateLength > 0 ? stateTime / stateLength : 0;
         public float length => stateLength;
     }
@@ -49,13 +49,16 @@ namespace UnityEngine
         public void AddState(string name, float length, string next = null)
         {
             states.Add(new State { name = name, length = length, next = next, clip = new AnimationClip { name = name, length = length } });
-            if (current == null && enabledState)
+            if (enabledState)
             {
-                current = states[0];
+                OnEnable();
             }
         }
 
-        State Get(string name) => states.FirstOrDefault(s => s.name == name || s.name.EndsWith("." + name));
+        // A state's full name may carry its layer ("Base Layer.run").
+        internal static bool NameIs(string stateName, string name) => stateName == name || stateName.EndsWith("." + name);
+
+        State Get(string name) => states.FirstOrDefault(s => NameIs(s.name, name));
 
         void OnEnable()
         {
@@ -72,9 +75,7 @@ namespace UnityEngine
             target = null;
         }
 
-        public void Play(string stateName) => Play(stateName, -1, 0);
-
-        public void Play(string stateName, int layer, float normalizedTime)
+        public void Play(string stateName)
         {
             State s = Get(stateName);
             if (s == null)
@@ -83,13 +84,11 @@ namespace UnityEngine
                 return;
             }
             current = s;
-            currentTime = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime * s.length;
+            currentTime = 0;
             target = null;
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFade(stateName, normalizedTransitionDuration, -1, 0);
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime)
+        public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
             State s = Get(stateName);
             if (s == null)
@@ -98,10 +97,10 @@ namespace UnityEngine
             }
             if (current == null || normalizedTransitionDuration <= 0)
             {
-                Play(stateName, layer, normalizedTime);
+                Play(stateName);
                 return;
             }
-            StartTransition(s, normalizedTransitionDuration * current.length, normalizedTime * s.length);
+            StartTransition(s, normalizedTransitionDuration * current.length, 0);
         }
 
         void StartTransition(State s, float duration, float startTime)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement so the game's scripts run on this machine.
+// Stand-in for the Unity engine (UnityEngine): Resources, text assets, textures, sprites, materials and WWW file reads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,24 +44,17 @@ namespace UnityEngine
         {
             if (assets.TryGetValue(path, out Object a) && a)
             {
-                if (type.IsInstanceOfType(a))
-                {
-                    return a;
-                }
-                if (a is GameObject g && typeof(Component).IsAssignableFrom(type))
-                {
-                    return g.GetComponent(type);
-                }
-                return null;
+                return As(a, type);
             }
+            string name = Path.GetFileName(path);
             Object made = null;
             if (type == typeof(TextAsset))
             {
                 string dir = Path.Combine(Folder, Path.GetDirectoryName(path) ?? "");
-                string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
+                string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").OrderBy(f => f).FirstOrDefault() : null;
                 if (file != null)
                 {
-                    made = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                    made = new TextAsset(File.ReadAllBytes(file)) { name = name };
                 }
             }
             else if (type == typeof(AudioClip))
@@ -70,12 +63,11 @@ namespace UnityEngine
             }
             else if (type == typeof(Sprite))
             {
-                made = Sprite.Create(new Texture2D(100, 100) { name = Path.GetFileName(path) }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
-                made.name = Path.GetFileName(path);
+                made = Sprite.Create(new Texture2D(100, 100) { name = name }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
             }
             else if (type == typeof(Texture2D) || type == typeof(Texture))
             {
-                made = new Texture2D(100, 100) { name = Path.GetFileName(path) };
+                made = new Texture2D(100, 100) { name = name };
             }
             if (made != null)
             {
@@ -84,14 +76,23 @@ namespace UnityEngine
             return made;
         }
 
+        // A prefab stands for its components too.
+        static Object As(Object asset, Type type)
+        {
+            if (type.IsInstanceOfType(asset))
+            {
+                return asset;
+            }
+            return asset is GameObject g && typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : null;
+        }
+
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string prefix = path.TrimEnd('/') + "/";
             return assets.Where(p => (p.Key == path || p.Key.StartsWith(prefix) || path == "") && p.Value)
-                .Select(p => p.Value is GameObject g && typeof(Component).IsAssignableFrom(typeof(T)) ? g.GetComponent<T>() : p.Value as T)
-                .Where(x => x != null).ToArray();
+                .Select(p => (T)As(p.Value, typeof(T))).Where(x => x != null).ToArray();
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement so the game's scripts run on this machine.
+// Stand-in for the Unity engine (UnityEngine): objects, components, behaviours, coroutine starts and transforms.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -83,28 +83,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject go in Engine.objects.ToArray())
-            {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    if (go is T g)
-                    {
-                        found.Add(g);
-                    }
-                    foreach (Component c in go.components)
-                    {
-                        if (c is T t && !c.destroyed)
-                        {
-                            found.Add(t);
-                        }
-                    }
-                }
-            }
-            return found.ToArray();
-        }
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.ActiveComponents<T>().ToArray();
     }
 
     public enum SendMessageOptions
@@ -158,14 +137,7 @@ namespace UnityEngine
             }
             bool was = activeInHierarchy;
             activeSelfValue = value;
-            if (was && !activeInHierarchy)
-            {
-                Engine.Deactivate(this);
-            }
-            else if (!was && activeInHierarchy && Engine.Immediate)
-            {
-                Engine.Activate(this);
-            }
+            Engine.ActiveChanged(this, was);
         }
 
         internal void ReplaceTransform(Transform t)
@@ -330,14 +302,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : 0) ?? Engine.FindMethod(GetType(), methodName, 1 - (value != null ? 1 : 0));
+            MethodInfo m = Engine.FindReceiver(GetType(), methodName, value != null);
             if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object[] args = m.GetParameters().Length == 1 ? new object[] { value } : new object[0];
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
+            return Engine.StartCoroutine(this, (IEnumerator)Engine.Invoke(m, this, value), methodName);
         }
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
@@ -444,15 +415,7 @@ namespace UnityEngine
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
                 localScl = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
             }
-            bool now = gameObject.activeInHierarchy;
-            if (was && !now)
-            {
-                Engine.Deactivate(gameObject);
-            }
-            else if (!was && now && Engine.Immediate)
-            {
-                Engine.Activate(gameObject);
-            }
+            Engine.ActiveChanged(gameObject, was);
         }
 
         public Transform GetChild(int index) => children[index];

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement so the game's scripts run on this machine.
+// Stand-in for the Unity engine (UnityEngine): 2D box and circle colliders, point overlaps and trigger-enter messages.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -61,18 +61,7 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static List<Collider2D> Colliders()
-        {
-            List<Collider2D> list = new List<Collider2D>();
-            foreach (GameObject go in Engine.objects.ToArray())
-            {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    list.AddRange(go.components.OfType<Collider2D>().Where(c => c.Live));
-                }
-            }
-            return list;
-        }
+        static List<Collider2D> Colliders() => Engine.ActiveComponents<Collider2D>().FindAll(c => c.Live);
 
         public static Collider2D[] OverlapPointAll(Vector2 point) => OverlapPointAll(point, -1);
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement so the game's scripts run on this machine.
+// Stand-in for the Unity engine (UnityEngine): coroutine yields, time, logging, application, screen, input, player prefs, layers and the camera.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -153,7 +153,7 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> values = new Dictionary<string, object>();
+        static Dictionary<string, int> values = new Dictionary<string, int>();
 
         internal static void Clear() => values.Clear();
 
@@ -163,7 +163,7 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
     }
 
@@ -182,13 +182,10 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in Engine.objects.ToArray())
+                Camera c = Engine.ActiveComponents<Camera>().Find(x => x.enabled);
+                if (c != null)
                 {
-                    Camera c = go.activeInHierarchy && !go.destroyed ? go.GetComponent<Camera>() : null;
-                    if (c != null && c.enabled)
-                    {
-                        return c;
-                    }
+                    return c;
                 }
                 if (fallback == null)
                 {
