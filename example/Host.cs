@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 // The host: builds each scene's objects when it loads, builds the prefabs, and runs typed commands.
 public static class Host
 {
-    public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+    static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
     static GameObject prefabs;
 
     // Call once after Engine.Reset (the program calls it once at start).
@@ -397,7 +397,7 @@ public static class Host
     // Like the event system: the first object from go upwards with an enabled handler gets the event.
     static void Send<T>(GameObject go, Action<T> call)
     {
-        for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
+        for (Transform t = go.transform; t != null; t = t.parent)
         {
             List<T> handlers = t.GetComponents<Component>().OfType<T>()
                 .Where(c => !(c is Behaviour b) || b.enabled).ToList();
@@ -438,9 +438,9 @@ public static class Host
         Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
         Send<IBeginDragHandler>(go, h => h.OnBeginDrag(e));
         Engine.Step();
+        e.delta = (to - from) / 10;
         for (int i = 1; i <= 10; i++)
         {
-            e.delta = (to - from) / 10;
             e.position = Vector2.Lerp(from, to, i / 10f);
             Input.SetMouse(e.position, true);
             Send<IDragHandler>(go, h => h.OnDrag(e));

@@ -18,6 +18,15 @@ public class BaseTool : MonoBehaviour, IPointerDownHandler
         get { return locked; }
     }
 
+    /// <summary>
+    /// Whether the tool that part belongs to is locked; a tool without a lock never is.
+    /// </summary>
+    public static bool IsToolLocked(Component part)
+    {
+        BaseTool lockTool = part.GetComponent<BaseTool>();
+        return lockTool != null && lockTool.IsLocked;
+    }
+
     void Start()
     {
         if (locked && UnlockManager.instance.IsUnlocked(iapShopType))

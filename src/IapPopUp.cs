@@ -41,7 +41,6 @@ public class IapPopUp : BasePopUp
 
     protected override void OnStart()
     {
-        base.OnStart();
         txtInfo.text = Offer();
     }
 

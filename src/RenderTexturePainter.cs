@@ -42,7 +42,7 @@ public class RenderTexturePainter : MonoBehaviour
             _lastPoint = point;
         }
         // Stamps a dot every half radius along the stroke so it has no gaps.
-        float step = Mathf.Max(1f, BrushRadius * 0.5f);
+        float step = BrushRadius * 0.5f;
         int count = Mathf.CeilToInt(Vector2.Distance(_lastPoint, point) / step);
         for (int i = 1; i <= count; i++)
         {

@@ -145,8 +145,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     private bool CanBeginDrag()
     {
-        BaseTool lockTool = GetComponent<BaseTool>();
-        if (!_dragEnable || (lockTool != null && lockTool.IsLocked))
+        if (!_dragEnable || BaseTool.IsToolLocked(this))
         {
             return false;
         }

@@ -30,8 +30,7 @@ public class UIToolCompleteCheck : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        BaseTool lockTool = GetComponent<BaseTool>();
-        if (touchEnable && clickTool && (lockTool == null || !lockTool.IsLocked))
+        if (touchEnable && clickTool && !BaseTool.IsToolLocked(this))
         {
             onClick.Invoke(GetComponent<CollisionTriggerTool>());
         }

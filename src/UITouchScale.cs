@@ -18,7 +18,7 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     {
         _scale = transform.localScale;
         transform.DOScale(_scale * 0.9f, 0.1f);
-        if (!IsLocked())
+        if (!BaseTool.IsToolLocked(this))
         {
             onTouchDown.Invoke();
         }
@@ -31,15 +31,9 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (!IsLocked())
+        if (!BaseTool.IsToolLocked(this))
         {
             onTouchClick.Invoke();
         }
-    }
-
-    private bool IsLocked()
-    {
-        BaseTool lockTool = GetComponent<BaseTool>();
-        return lockTool != null && lockTool.IsLocked;
     }
 }

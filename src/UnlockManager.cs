@@ -56,17 +56,7 @@ public class UnlockManager
 
     public bool IsUnlocked(IapPopUp.IapShopType type)
     {
-        switch (type)
-        {
-            case IapPopUp.IapShopType.Full_Version:
-                return GetUnlockFullVersion();
-            case IapPopUp.IapShopType.All_Content:
-                return GetUnlockAllContent();
-            case IapPopUp.IapShopType.Full_Level:
-                return GetUnlockAllLevel();
-            default:
-                return GetUnlockNoAds();
-        }
+        return IsBought(GetProductId(type)) || GetUnlockFullVersion();
     }
 
     public string GetProductId(IapPopUp.IapShopType type)
