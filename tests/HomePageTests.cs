@@ -23,22 +23,26 @@ public class HomePageTests
         Fixture.Run("wait 9");
         Assert.Contains("sound: Vo/logo", output.ToString());
         Assert.Equal(10f, Page.anim.animIndex);
-        Assert.NotNull(Host.Find("Canvas/Buttons/Reset"));
+        Assert.All(new[] { "Privacy", "RateUs", "Store", "Reset", "More" }, b => Assert.NotNull(Host.Find("Canvas/Buttons/" + b)));
         Assert.True(Page.btnPlay.GetComponent<Button>().enabled);
         Fixture.Run("wait 2");
         Assert.Equal(4, Count(output.ToString(), "sound: Sounds/LV1/fall_into_water"));
+        Assert.True(Page.btnPlay.transform.localScale.x > 1f);
     }
 
     [Fact]
     public void PlayOpensStoryPageWithAd()
     {
-        var output = Fixture.Home();
-        Fixture.Run("click Canvas/Buttons/Play");
+        var output = Fixture.Start();
+        Fixture.Run("wait 12", "click Canvas/Buttons/Play");
         Assert.Contains("sound: Sounds/Home/play", output.ToString());
         Assert.Contains("ad: FullscreenAd", output.ToString());
         Assert.True(Page.btnPlay.GetComponentInChildren<ParticleSystem>().isPlaying);
-        Fixture.Run("wait 1.5");
+        Fixture.Run("key escape");
+        Assert.True(ConfirmPopUpController.instance == null);
+        Fixture.Run("wait 2");
         Assert.Contains("scene: StoryPage", output.ToString());
+        Assert.Equal(3, Count(output.ToString(), "sound: Sounds/LV1/fall_into_water"));
     }
 
     [Fact]

@@ -113,6 +113,20 @@ public class Level1Tests
     }
 
     [Fact]
+    public void CompletionNeverLowersTheMapLevel()
+    {
+        Fixture.Reset();
+        UnlockManager.instance.SetMapLevel(4);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("StoryPage");
+        Fixture.Run("wait 0.5");
+        SwimPageManager.Instance.SetLevelComplete();
+        Fixture.Run("wait 2.5");
+        Assert.Equal(4, UnlockManager.instance.GetUnlockMapLevel());
+        Assert.False(PelriVik.BasePageManager.sharedData.ContainsKey("UnlockedMap"));
+        Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
+    }
+
+    [Fact]
     public void ToolsUnlockInOrder()
     {
         Tools();

@@ -18,14 +18,15 @@ public class Level2Tests
     public void PlaysStoryAndFiveToolsToCompletion()
     {
         var o = Fixture.Start("MakeupPage");
-        Fixture.Run("wait 0.5");
-        foreach (float wait in new[] { 0.5f, 0.5f, 0.5f, 4.5f, 0.5f, 0.5f, 12f, 3f })
-        {
-            Fixture.Run("click Canvas/BottomText/Panel/Next", "wait " + wait);
-        }
+        const string Next = "click Canvas/BottomText/Panel/Next";
+        Fixture.Run("wait 0.5", Next, "wait 0.5", Next, "wait 0.5", Next, "wait 0.5", Next, "wait 0.5");
+        Assert.DoesNotContain("sound: Vo/story2_05", o.ToString());
+        Fixture.Run("wait 4", Next, "wait 0.5", Next, "wait 0.5", Next, "wait 12");
+        Assert.Contains("sound: Vo/slap", o.ToString());
         Assert.Contains("sound: Vo/story2_08", o.ToString());
         Assert.False(View.story.armatureStory.gameObject.activeSelf);
         Assert.True(View.story.armatureStory2.gameObject.activeSelf);
+        Fixture.Run(Next, "wait 3");
         Assert.Equal(85, MakeupPageManager.Instance.uiController.firstBar.anchoredPosition.x, 3);
 
         Fixture.Run("drag " + Bar + "OintmentTool GameView/Container/Body/Cream", "wait 2.5",
@@ -67,9 +68,13 @@ public class Level2Tests
         Fixture.Run("wait 2");
         Assert.True(View.tools[2].Complete);
 
+        Armature gun = View.tools[3].GetComponentInChildren<Armature>();
+        float shooting = 0;
+        View.tools[3].GetComponent<CollisionTriggerTool>().onHover.AddListener(t => shooting = gun.animIndex);
         Fixture.Run("drag " + Bar + "GunTool " + Slots + "Fscale1/Spot 1.3", "drag " + Bar + "GunTool " + Slots + "Fscale2/Spot 1.3", "wait 4");
         Assert.Equal(0, Host.Find(Slots + "Fscale1").transform.childCount + Host.Find(Slots + "Fscale2").transform.childCount);
         Assert.True(View.tools[3].Complete);
+        Assert.Equal(new[] { 1f, 0f }, new[] { shooting, gun.animIndex });
 
         Fixture.Run("drag " + Bar + "ShoesTool GameView/Container/Feet", "wait 3");
         Assert.Equal(0, Get<Slot>(Slots + "MshoesL").displayIndex);

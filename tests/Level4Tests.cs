@@ -79,6 +79,7 @@ public class Level4Tests
             Fixture.Run("drag " + Bar + "Pimple " + Girl + "Pimples/Pimple" + i + "/Target", "wait 0.5",
                 "click Canvas/PopPimplePopup(Clone)/container/Pimple", "wait 2.5");
             Assert.Null(Host.Find(Girl + "Pimples/Pimple" + i + "/Spot"));
+            Assert.Null(Host.Find("Canvas/PopPimplePopup(Clone)"));
         }
         Fixture.Run("wait 2.5");
         Assert.True(View.tools[2].Complete);

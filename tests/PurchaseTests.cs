@@ -173,6 +173,9 @@ public class PurchaseTests
         Assert.True(WashStarted);
         Fixture.Run("click Canvas/SkipBtn", "wait 3");
         Assert.False(washTool.IsLocked || washTool.lockIcon.activeSelf);
+        LockIcon(Resources.Load<GameObject>("HairPopup").transform.Find("container/Two"));
+        Fixture.Run("click Canvas/UI/HairPopupBtn", "wait 0.5");
+        Assert.Null(Host.Find("Canvas/HairPopup(Clone)/container/Two/Lock"));
         WashPageManager.Instance.SetLevelComplete();
         Fixture.Run("wait 3");
         Assert.Contains("scene: MapPage", o.ToString());
