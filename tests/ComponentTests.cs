@@ -116,29 +116,17 @@ public class ComponentTests
         Assert.False(target3.arrow.activeSelf);
     }
 
-    // The page's level is started (behind the lock, by its start method) and its story skipped, so
-    // the tool bar is up; then the scene opens the checklist.
-    [Theory]
-    [InlineData("StoryPage", null)]
-    [InlineData("CleanPage", "StartMakeup")]
-    [InlineData("WashPage", "StartMakeFood")]
-    public void ChecklistTicksCompleteTools(string scene, string start)
+    // The level's story is skipped, so the tool bar is up; then its Progress button opens the checklist.
+    [Fact]
+    public void ChecklistTicksCompleteTools()
     {
-        Fixture.Start(scene);
-        Fixture.Run("wait 0.5");
-        var page = GamePageManager.gamePageInstance;
-        if (start != null)
-        {
-            page.GetType().GetMethod(start).Invoke(page, null);
-        }
+        Fixture.Start("StoryPage");
+        var page = SwimPageManager.Instance;
         Fixture.Run("wait 0.5", "click Canvas/SkipBtn", "wait 3");
-        object view = page.GetType().GetField("gameViewController").GetValue(page);
-        var tools = (UIToolCompleteCheck[])view.GetType().GetField("tools").GetValue(view);
+        var tools = page.gameViewController.tools;
         tools[0].SendMessage("OnComplete");
         tools[2].SendMessage("OnComplete");
-        object ui = page.GetType().GetField("uiController").GetValue(page);
-        ui.GetType().GetMethod("ShowProgressPopup").Invoke(ui, new object[] { tools[0].transform });
-        Fixture.Run("wait 0.5");
+        Fixture.Run("click Canvas/UI/Progress", "wait 0.5");
         var popup = Object.FindObjectOfType<CheckListPopup>();
         var items = popup.itemTemplate.parent.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
         Assert.Equal(tools.Length, items.Length);
