@@ -331,10 +331,10 @@ public static class Host
             case "wait":
                 Engine.Run(float.Parse(a[1], CultureInfo.InvariantCulture));
                 break;
-            case "click" when go != null:
+            case "click" when Takes(go):
                 Click(go);
                 break;
-            case "drag" when go != null && target != null:
+            case "drag" when target != null && Takes(go):
                 Drag(go, target, a.Length > 3 ? float.Parse(a[3], CultureInfo.InvariantCulture) : 0.5f);
                 break;
             case "key":
@@ -387,6 +387,22 @@ public static class Host
                 Tree(c, indent + "  ");
             }
         }
+    }
+
+    // Like the event system's raycast: a press passes by an object whose graphics all have it off.
+    static bool Takes(GameObject go)
+    {
+        if (go == null)
+        {
+            return false;
+        }
+        Graphic[] graphics = go.transform.GetComponents<Graphic>();
+        if (graphics.Length > 0 && !graphics.Any(g => g.enabled && g.raycastTarget))
+        {
+            Console.WriteLine("nothing took the pointer: " + go.name + " has no raycast target on");
+            return false;
+        }
+        return true;
     }
 
     static Vector2 ScreenPos(GameObject go)

@@ -117,13 +117,26 @@ public class ComponentTests
     }
 
     // The level's story is skipped, so the tool bar is up; then its Progress button opens the checklist.
-    [Fact]
-    public void ChecklistTicksCompleteTools()
+    // Level 4 is behind the lock: the test starts it itself.
+    [Theory]
+    [InlineData("StoryPage")]
+    [InlineData("WashPage")]
+    public void ChecklistTicksCompleteTools(string scene)
     {
-        Fixture.Start("StoryPage");
-        var page = SwimPageManager.Instance;
-        Fixture.Run("wait 0.5", "click Canvas/SkipBtn", "wait 3");
-        var tools = page.gameViewController.tools;
+        Fixture.Start(scene);
+        Fixture.Run("wait 0.5");
+        UIToolCompleteCheck[] tools;
+        if (scene == "WashPage")
+        {
+            WashPageManager.Instance.StartMakeFood();
+            Fixture.Run("wait 7");
+            tools = WashPageManager.Instance.gameViewController.tools;
+        }
+        else
+        {
+            tools = SwimPageManager.Instance.gameViewController.tools;
+        }
+        Fixture.Run("click Canvas/SkipBtn", "wait 5");
         tools[0].SendMessage("OnComplete");
         tools[2].SendMessage("OnComplete");
         Fixture.Run("click Canvas/UI/Progress", "wait 0.5");

@@ -67,6 +67,11 @@ public class Level5Tests
         Fixture.Run("wait 0.3");
         Assert.True(view.handUI.gameObject.activeSelf);
         Assert.NotEqual(hand, view.handUI.position);
+        // The items' raycasts are off until the bag is in: the pointer passes them by.
+        Fixture.Run("drag " + View + "Trash/Paper " + Bar + "TrashCan/Mouth", "wait 1");
+        Assert.Contains("nothing took the pointer: Paper", output.ToString());
+        Assert.NotNull(Host.Find(View + "Trash/Paper"));
+        Assert.DoesNotContain("sound: Vo/great_m", output.ToString());
         Fixture.Run("drag " + View + "Trash/Bag " + Bar + "TrashCan/Mouth", "wait 1");
         Assert.False(view.handUI.gameObject.activeSelf);
         Assert.Null(Host.Find(View + "Trash/Bag"));

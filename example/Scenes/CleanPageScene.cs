@@ -90,6 +90,8 @@ static class CleanPageScene
         ui.SecondIcons = new[] { view.ointmentIcons };
 
         ui.firstBar = FirstBar(ui.transform);
+        Button progress = Btn("Progress", ui.transform, null);
+        progress.onClick.AddPersistentListener<Transform>(ui.ShowProgressPopup, progress.transform);
         FoamCleanTool Foam(CollisionTriggerTool tool)
         {
             FoamCleanTool foam = Add<FoamCleanTool>(tool.gameObject);

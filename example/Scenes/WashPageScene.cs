@@ -43,6 +43,8 @@ static class WashPageScene
         WashUIController ui = page.uiController = Add<WashUIController>(UI("UI", canvas));
         ui.transform.localPosition = new Vector3(-960, 0, 0);
         ui.firstBar = FirstBar(ui.transform);
+        Button progress = Btn("Progress", ui.transform, null);
+        progress.onClick.AddPersistentListener<Transform>(ui.ShowProgressPopup, progress.transform);
         view.tools = new[]
         {
             Tool("Brush", ui.firstBar, 0, 300, view.OnTool1Hover, mouth),
