@@ -118,6 +118,14 @@ public static class Host
         return b;
     }
 
+    // A button that passes its own transform to call (a popup opener: the popup grows from it).
+    public static Button SelfBtn(string name, Transform parent, UnityAction<Transform> call)
+    {
+        Button b = Btn(name, parent, null);
+        b.onClick.AddPersistentListener(call, b.transform);
+        return b;
+    }
+
     // ---- parts that every level page has ----
 
     // A level page on its canvas (scaled 0.01, so UI positions are pixels, 100 to a world unit),

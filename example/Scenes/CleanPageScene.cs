@@ -90,8 +90,7 @@ static class CleanPageScene
         ui.SecondIcons = new[] { view.ointmentIcons };
 
         ui.firstBar = FirstBar(ui.transform);
-        Button progress = Btn("Progress", ui.transform, null);
-        progress.onClick.AddPersistentListener<Transform>(ui.ShowProgressPopup, progress.transform);
+        SelfBtn("Progress", ui.transform, ui.ShowProgressPopup);
         FoamCleanTool Foam(CollisionTriggerTool tool)
         {
             FoamCleanTool foam = Add<FoamCleanTool>(tool.gameObject);

@@ -83,8 +83,7 @@ static class MakeupPageScene
         On(gun.onTouchBegin, t => view.GunStart());
         On(gun.onTouchEnd, t => view.GunEnd());
         CollisionTriggerTool shoes = BarTool("ShoesTool", -200, view.OnClothHoverBody, feet);
-        Button bike = Place(Btn("Bike", ui.firstBar, null), 0, -350);
-        bike.onClick.AddPersistentListener<Transform>(ui.ShowBikePaintPopup, bike.transform);
+        Place(SelfBtn("Bike", ui.firstBar, ui.ShowBikePaintPopup), 0, -350);
         CollisionTriggerTool drag = Tool("MagicBottleDrag", ui.firstBar, 0, 250, view.OnHoverBody, fishToMan);
         Arm("Bottle", drag.transform, new[] { "0idle", "1pour" });
         GameObject pour = Obj("Pour", drag.transform, typeof(ParticleSystem));

@@ -144,8 +144,7 @@ static class StoryPageScene
         ui.SecondIcons = new[] { cleaners };
 
         ui.firstBar = FirstBar(ui.transform);
-        Button progress = Btn("Progress", ui.transform, null);
-        progress.onClick.AddPersistentListener<Transform>(ui.ShowProgressPopup, progress.transform);
+        SelfBtn("Progress", ui.transform, ui.ShowProgressPopup);
         CollisionTriggerTool BarTool(string name, UnityAction<CollisionTriggerTool> hover, params Collider2D[] targets)
         {
             CollisionTriggerTool tool = Tool(name, ui.firstBar, 0, 450 - 150 * ui.firstBar.childCount, hover, targets);

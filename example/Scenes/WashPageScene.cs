@@ -43,8 +43,7 @@ static class WashPageScene
         WashUIController ui = page.uiController = Add<WashUIController>(UI("UI", canvas));
         ui.transform.localPosition = new Vector3(-960, 0, 0);
         ui.firstBar = FirstBar(ui.transform);
-        Button progress = Btn("Progress", ui.transform, null);
-        progress.onClick.AddPersistentListener<Transform>(ui.ShowProgressPopup, progress.transform);
+        SelfBtn("Progress", ui.transform, ui.ShowProgressPopup);
         view.tools = new[]
         {
             Tool("Brush", ui.firstBar, 0, 300, view.OnTool1Hover, mouth),
@@ -75,8 +74,7 @@ static class WashPageScene
             On(toggle.onValueChanged, on => { if (on) style(); });
         }
         ui.SecondIcons = new[] { styles };
-        Button hairPopupBtn = Btn("HairPopupBtn", ui.transform, null);
-        hairPopupBtn.onClick.AddPersistentListener<Transform>(ui.ShowHairPopup, hairPopupBtn.transform);
+        SelfBtn("HairPopupBtn", ui.transform, ui.ShowHairPopup);
 
         // ShowMouseRedBar shows the first bar of the second child (Icons).
         ui.mouseRed = Rect("MouseRed", ui.transform, 0, -200);
