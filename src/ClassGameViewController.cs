@@ -161,11 +161,13 @@ public class ClassGameViewController : BaseView
     /// </summary>
     IEnumerator OnOtherTrashIE(CollisionTriggerTool tool)
     {
+        // The count at this item's throw, so only the fourth item's wait runs the finish.
+        int thrown = tashObjNum;
         yield return new WaitForSeconds(0.7f);
         tool.gameObject.SetActive(false);
         // Exactly four is tested, so a fifth drop would skip the finish; the scene is expected to
         // hold four items.
-        if(tashObjNum==4){
+        if(thrown==4){
             for (int a = 0; a < toolTrashObjGo.childCount; a++)
             {
                 toolTrashObjGo.GetChild(a).gameObject.SetActive(false);
@@ -180,7 +182,6 @@ public class ClassGameViewController : BaseView
             // its delay.
             tools[2].touchEnable = true;
         }
-        StopCoroutine("OnOtherTrashIE");
     }
 
     /// <summary>
@@ -208,7 +209,6 @@ public class ClassGameViewController : BaseView
             tool.drager.BackPosition();     
             SetToolDone(tool.gameObject);
             tool.GetComponent<UIToolCompleteCheck>().touchEnable = false;
-            tool.GetComponent<UIToolCompleteCheck>().touchEnable = true;
         }
     }
 

@@ -406,7 +406,7 @@ public class HomePageManager : GamePageManager
     /// 隐私政策
     /// </summary>
     public void OnClickPrivacy() {
-        Application.OpenURL(androidPrivacyUrl);
+        Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? iosPrivacyUrl : androidPrivacyUrl);
     }
 
     //退出界面时

@@ -154,6 +154,7 @@ public class MagicBottlePopupController : BasePopUp
         {
             return;
         }
+        _isPouring = true;
 
         MakeupPageManager.Instance.PlayRandomSoundImmediately();
         AudioManager.Instance.PlaySoundEffect("Sounds/LV2/open_bottle", 1f, 0.7f);

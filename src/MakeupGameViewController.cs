@@ -301,11 +301,15 @@ public class MakeupGameViewController : BaseView {
 			sprR.color = c;
 		} , Color.clear, 3.5f).OnComplete (() => {
 			tool.RemoveCurrentCollider(()=>{
-				tool.drager.OnTweenOverAction += (obj) => {
+				Action<UGUIDrag> onBack = null;
+				onBack = (obj) => {
+					// Marks the tool done on its first return only.
+					tool.drager.OnTweenOverAction -= onBack;
 					SetToolDone(tool.gameObject);
 					// Tweezers stay untouchable until the cream step is finished.
 					tools [1].transform.GetComponent<UITouchScale> ().enabled = true;
 				};
+				tool.drager.OnTweenOverAction += onBack;
 			},true);
 			tool.SetDragEnable(true);	
 			tool.drager.BackPosition();

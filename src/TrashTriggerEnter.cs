@@ -15,13 +15,13 @@ public class TrashTriggerEnter : MonoBehaviour
         // block and then also the block below.
         if (collision.tag == "Level1TrashObj"&&num!=10)
         {
-            collision.GetComponent<CircleCollider2D>().enabled = false;
             for (int i = 0; i < trashParent.transform.childCount; i++)
             {
                 // Colliders of the pieces still under trashParent are turned back on, so pieces
                 // dragged over earlier can be caught again.
                 trashParent.transform.GetChild(i).GetComponent<CircleCollider2D>().enabled = true;
             }
+            collision.GetComponent<CircleCollider2D>().enabled = false;
             toolClip.transform.GetComponentInChildren<Bone2D.Armature>().animIndex = 0;
             num++;
             GamePageManager.gamePageInstance.SetSounds(new string[] { "Vo/f_perfect", "Vo/f_good", "Vo/f_great" });

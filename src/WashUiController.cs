@@ -286,11 +286,8 @@ public class WashUIController : MonoBehaviour
             // Expects mouseRed to have a second child that itself has a child; that first
             // grandchild becomes the shown bar.
             ShowMouseBar(mouseRed.transform.GetChild(1).GetChild(0).GetComponent<RectTransform>());
+            BlockLayer.Remove();
         });
-
-        // This runs at once, before the delayed tweens above finish, so input is not blocked while
-        // they play.
-        BlockLayer.Remove();
     }
 
     public void ShowMouseBar(RectTransform bar)
@@ -341,9 +338,6 @@ public class WashUIController : MonoBehaviour
             BlockLayer.Remove();
         });
         WashPageManager.Instance.gameViewController.Over4();
-        // The block layer is removed here and again in the OnComplete above, so Remove is called
-        // twice for one Show.
-        BlockLayer.Remove();
     }
 
     public void ShowBrushToothPopup(Transform startPos)

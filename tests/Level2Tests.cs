@@ -38,6 +38,9 @@ public class Level2Tests
         Assert.Equal(0, Get<SpriteRenderer>("GameView/Container/Body/Cream").color.a);
         Assert.True(View.tools[0].Complete);
         Assert.True(View.tools[1].GetComponent<UITouchScale>().enabled);
+        // A done cream tool dragged again and let go does not finish a second tool.
+        Fixture.Run("drag " + Bar + "OintmentTool GameView/Container/Body", "wait 3");
+        Assert.False(View.tools[2].touchEnable);
 
         Fixture.Run("click " + Bar + "MagicBottle", "wait 0.5");
         var popup = Object.FindObjectOfType<MagicBottlePopupController>();

@@ -77,7 +77,10 @@ public class Level5Tests
         Assert.Null(Host.Find(View + "Trash/Bag"));
         string[] items = { "Paper", "Bottle", "Can", "Apple" };
         Assert.All(items, item => Assert.NotNull(Host.Find(View + "Trash/" + item + "/Show")));
-        foreach (string item in items)
+        // Bottle goes in right after Paper, and still hides once its own wait is over.
+        Fixture.Run("drag " + View + "Trash/Paper " + Bar + "TrashCan/Mouth 0", "wait 0.1", "drag " + View + "Trash/Bottle " + Bar + "TrashCan/Mouth", "wait 1");
+        Assert.Null(Host.Find(View + "Trash/Bottle"));
+        foreach (string item in items.Skip(2))
         {
             Fixture.Run("drag " + View + "Trash/" + item + " " + Bar + "TrashCan/Mouth", "wait 1");
         }
