@@ -222,7 +222,6 @@ public class MagicBottlePopupController : BasePopUp
 
     IEnumerator Pour(Animator animator, CollisionTriggerTool tool)
     {
-        _isPouring = true;
         animator.Play("2open");
         // Waits until the open state is left, then lets the pour play before the bowl reacts.
         while (animator.GetCurrentAnimatorStateInfo(0).IsName("2open"))
