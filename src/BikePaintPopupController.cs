@@ -26,29 +26,29 @@ public class BikePaintPopupController : BasePopUp
   /// Indexed by the number after the last underscore in a pen button name, minus one, so button
   /// "_1" maps to the first entry and "_15" to the last.
   /// </summary>
-  private Color32[] penColors = new Color32[15]{new Color32((byte) byte.MaxValue, (byte) 117, (byte) 3, byte.MaxValue), new Color32((byte) byte.MaxValue, (byte) 179, (byte) 3, byte.MaxValue), new Color32((byte) byte.MaxValue, (byte) 237, (byte) 3, byte.MaxValue), new Color32((byte) byte.MaxValue, (byte) byte.MaxValue, (byte) byte.MaxValue, byte.MaxValue), new Color32((byte) 146, (byte) 65, (byte) 0, byte.MaxValue), new Color32((byte) 0, (byte) 196, (byte) 0, byte.MaxValue), new Color32((byte) 0, (byte) 196, (byte) 137, byte.MaxValue), new Color32((byte) 0, (byte) 196, (byte) 191, byte.MaxValue), new Color32((byte) 0, (byte) 152, (byte) 196, byte.MaxValue), new Color32((byte) 0, (byte) 96, (byte) 196, byte.MaxValue), new Color32((byte) 9, (byte) 0, (byte) 202, byte.MaxValue), new Color32((byte) 83, (byte) 0, (byte) 202, byte.MaxValue), new Color32((byte) 198, (byte) 19, (byte) 216, byte.MaxValue), new Color32((byte) 239, (byte) 2, (byte) 103, byte.MaxValue), new Color32((byte) 72, (byte) 72, (byte) 72, byte.MaxValue)};
-  private Color32[] dibanColors = new Color32[15]{new Color32((byte) 242, (byte) 238, (byte) 156, byte.MaxValue), new Color32((byte) 242, (byte) 224, (byte) 166, byte.MaxValue), new Color32((byte) 242, (byte) 205, (byte) 166, byte.MaxValue), new Color32((byte) 245, (byte) 163, (byte) 138, byte.MaxValue), new Color32((byte) 250, (byte) 150, (byte) 155, byte.MaxValue), new Color32((byte) 253, (byte) 150, (byte) 212, byte.MaxValue), new Color32((byte) 216, (byte) 150, (byte) 242, byte.MaxValue), new Color32((byte) 164, (byte) 150, (byte) 242, byte.MaxValue), new Color32((byte) 136, (byte) 168, (byte) 233, byte.MaxValue), new Color32((byte) 134, (byte) 219, (byte) 251, byte.MaxValue), new Color32((byte) 143, byte.MaxValue, (byte) 251, byte.MaxValue), new Color32((byte) 143, byte.MaxValue, (byte) 202, byte.MaxValue), new Color32((byte) 147, byte.MaxValue, (byte) 134, byte.MaxValue), new Color32((byte) 148, (byte) 80, (byte) 55, byte.MaxValue), new Color32((byte) 238, (byte) 238, (byte) 238, byte.MaxValue)};
+  private Color32[] penColors = new Color32[15]{new Color32(byte.MaxValue, 117, 3, byte.MaxValue), new Color32(byte.MaxValue, 179, 3, byte.MaxValue), new Color32(byte.MaxValue, 237, 3, byte.MaxValue), new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), new Color32(146, 65, 0, byte.MaxValue), new Color32(0, 196, 0, byte.MaxValue), new Color32(0, 196, 137, byte.MaxValue), new Color32(0, 196, 191, byte.MaxValue), new Color32(0, 152, 196, byte.MaxValue), new Color32(0, 96, 196, byte.MaxValue), new Color32(9, 0, 202, byte.MaxValue), new Color32(83, 0, 202, byte.MaxValue), new Color32(198, 19, 216, byte.MaxValue), new Color32(239, 2, 103, byte.MaxValue), new Color32(72, 72, 72, byte.MaxValue)};
+  private Color32[] dibanColors = new Color32[15]{new Color32(242, 238, 156, byte.MaxValue), new Color32(242, 224, 166, byte.MaxValue), new Color32(242, 205, 166, byte.MaxValue), new Color32(245, 163, 138, byte.MaxValue), new Color32(250, 150, 155, byte.MaxValue), new Color32(253, 150, 212, byte.MaxValue), new Color32(216, 150, 242, byte.MaxValue), new Color32(164, 150, 242, byte.MaxValue), new Color32(136, 168, 233, byte.MaxValue), new Color32(134, 219, 251, byte.MaxValue), new Color32(143, byte.MaxValue, 251, byte.MaxValue), new Color32(143, byte.MaxValue, 202, byte.MaxValue), new Color32(147, byte.MaxValue, 134, byte.MaxValue), new Color32(148, 80, 55, byte.MaxValue), new Color32(238, 238, 238, byte.MaxValue)};
   /// <summary>
   /// Indexed by the background button's position among its siblings, so the buttons must be ordered
   /// to match these fifteen entries.
   /// </summary>
-  private BikePaintPopupController.HSV[] _hsvs = new BikePaintPopupController.HSV[15]
+  private HSV[] _hsvs = new HSV[15]
   {
-    new BikePaintPopupController.HSV(80f, 0.9f, 1f),
-    new BikePaintPopupController.HSV(64f, 0.9f, 1f),
-    new BikePaintPopupController.HSV(46f, 1.27f, 1.2f),
-    new BikePaintPopupController.HSV(22f, 1.07f, 1.2f),
-    new BikePaintPopupController.HSV(19f, 1.07f, 1.26f),
-    new BikePaintPopupController.HSV(0.0f, 0.94f, 1.26f),
-    new BikePaintPopupController.HSV(312f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(275f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(256f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(235f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(214f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(193f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(153f, 1.07f, 1.1f),
-    new BikePaintPopupController.HSV(53f, 1.41f, 0.82f),
-    new BikePaintPopupController.HSV(0.0f, 0.0f, 1.18f)
+    new HSV(80f, 0.9f, 1f),
+    new HSV(64f, 0.9f, 1f),
+    new HSV(46f, 1.27f, 1.2f),
+    new HSV(22f, 1.07f, 1.2f),
+    new HSV(19f, 1.07f, 1.26f),
+    new HSV(0.0f, 0.94f, 1.26f),
+    new HSV(312f, 1.07f, 1.1f),
+    new HSV(275f, 1.07f, 1.1f),
+    new HSV(256f, 1.07f, 1.1f),
+    new HSV(235f, 1.07f, 1.1f),
+    new HSV(214f, 1.07f, 1.1f),
+    new HSV(193f, 1.07f, 1.1f),
+    new HSV(153f, 1.07f, 1.1f),
+    new HSV(53f, 1.41f, 0.82f),
+    new HSV(0.0f, 0.0f, 1.18f)
   };
 
   /// <summary>
@@ -109,7 +109,7 @@ public class BikePaintPopupController : BasePopUp
   {
     this.ClearSecondBarContent();
     bar.gameObject.SetActive(true);
-    bar.SetParent((Transform) this.secondContent);
+    bar.SetParent(this.secondContent);
     bar.localScale = Vector3.one;
     bar.anchoredPosition = new Vector2(bar.sizeDelta.x * 0.3f, 0.0f);
     // The content is resized to the bar's width so the scroll area fits whichever bar is shown.
@@ -117,27 +117,27 @@ public class BikePaintPopupController : BasePopUp
     this.secondContent.anchoredPosition = Vector2.zero;
     // Kills any running slide so quick switching between bars does not stack tweens.
     bar.DOKill();
-    bar.DOAnchorPosX(0f, 1f).SetDelay<Tweener>(0.1f).SetEase<Tweener>(Ease.OutBack);
-    if ((UnityEngine.Object) bar == (UnityEngine.Object) this.pencilIcons)
+    bar.DOAnchorPosX(0f, 1f).SetDelay(0.1f).SetEase(Ease.OutBack);
+    if (bar == this.pencilIcons)
     {
       // Sticker colliders are turned off while drawing so taps reach the paint surface rather than
       // starting a sticker drag.
-      foreach (Collider2D componentsInChild in this.stickerContainer.GetComponentsInChildren<Collider2D>(true))
-        componentsInChild.enabled = false;
-      if ((bool) (UnityEngine.Object) this.handTip)
+      foreach (Collider2D collider in this.stickerContainer.GetComponentsInChildren<Collider2D>(true))
+        collider.enabled = false;
+      if (this.handTip)
       {
         this.handTip.gameObject.SetActive(true);
         // The hint moves back and forth four times and is then destroyed, so it appears only once;
         // switching to another bar destroys it at once.
-        this.handTip.DOAnchorPos(this.handTip.anchoredPosition + new Vector2(50f, 50f), 0.85f).SetLoops<Tweener>(4).OnComplete<Tweener>((TweenCallback) (() => UnityEngine.Object.Destroy((UnityEngine.Object) this.handTip.gameObject)));
+        this.handTip.DOAnchorPos(this.handTip.anchoredPosition + new Vector2(50f, 50f), 0.85f).SetLoops(4).OnComplete(() => UnityEngine.Object.Destroy(this.handTip.gameObject));
       }
     }
     else
     {
-      foreach (Collider2D componentsInChild in this.stickerContainer.GetComponentsInChildren<Collider2D>(true))
-        componentsInChild.enabled = true;
-      if ((bool) (UnityEngine.Object) this.handTip)
-        UnityEngine.Object.Destroy((UnityEngine.Object) this.handTip.gameObject);
+      foreach (Collider2D collider in this.stickerContainer.GetComponentsInChildren<Collider2D>(true))
+        collider.enabled = true;
+      if (this.handTip)
+        UnityEngine.Object.Destroy(this.handTip.gameObject);
     }
   }
 
@@ -158,14 +158,14 @@ public class BikePaintPopupController : BasePopUp
   private void Update()
   {
     // Drawing happens only while the pencil bar is shown and no purchase popup is open.
-    if ((UnityEngine.Object) IapPopUp.Instance != (UnityEngine.Object) null || this.secondContent.childCount <= 0 || (UnityEngine.Object) this.secondContent.GetChild(0) != (UnityEngine.Object) this.pencilIcons)
+    if (IapPopUp.Instance != null || this.secondContent.childCount <= 0 || this.secondContent.GetChild(0) != this.pencilIcons)
       return;
     if (Input.GetMouseButton(0))
     {
       // Strokes are drawn only over a collider on the UI layer; leaving that area ends the stroke
       // so it does not jump across the gap.
-      Collider2D[] collider2DArray = Physics2D.OverlapPointAll((Vector2) Camera.main.ScreenToWorldPoint(Input.mousePosition), 1 << LayerMask.NameToLayer("UI"));
-      if (collider2DArray == null || collider2DArray.Length == 0)
+      Collider2D[] colliders = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), 1 << LayerMask.NameToLayer("UI"));
+      if (colliders == null || colliders.Length == 0)
         this.bandagePaint.EndDraw();
       else
         this.bandagePaint.Drawing(Input.mousePosition);
@@ -182,15 +182,15 @@ public class BikePaintPopupController : BasePopUp
   {
     // A suffix of "-1" selects the multicolour line; any other suffix must parse as 1 to 15, or
     // int.Parse or the array index throws.
-    string str = go.name.Substring(go.name.LastIndexOf("_") + 1);
-    if (str == "-1")
+    string suffix = go.name.Substring(go.name.LastIndexOf("_") + 1);
+    if (suffix == "-1")
     {
       this.bandagePaint.paintType = RenderTexturePainter.PaintType.DrawColorfulLine;
     }
     else
     {
       this.bandagePaint.paintType = RenderTexturePainter.PaintType.DrawLine;
-      this.bandagePaint.penColor = (Color) this.penColors[int.Parse(str) - 1];
+      this.bandagePaint.penColor = this.penColors[int.Parse(suffix) - 1];
     }
     GamePageManager.gamePageInstance.SetSounds(new string[3]
     {
@@ -209,7 +209,7 @@ public class BikePaintPopupController : BasePopUp
 
   private void ChangeBgColor(int index)
   {
-    BikePaintPopupController.HSV hsv = this._hsvs[index];
+    HSV hsv = this._hsvs[index];
     this.colorMat.SetFloat("_Hue", hsv.h);
     this.colorMat.SetFloat("_Saturation", hsv.s);
     this.colorMat.SetFloat("_Value", hsv.v);
@@ -217,11 +217,11 @@ public class BikePaintPopupController : BasePopUp
 
   public void ChangePattern(GameObject go)
   {
-    string str = go.name.Substring(go.name.LastIndexOf("_") + 1);
+    string suffix = go.name.Substring(go.name.LastIndexOf("_") + 1);
     // The suffix taken from the button name must match a pattern file name in StreamingAssets.
-    string path = "Level2/pattern/figure_" + str + ".png";
+    string path = "Level2/pattern/figure_" + suffix + ".png";
     // Loads asynchronously, so the sprite is set only once the callback runs.
-    this.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, path, (Action<Sprite>) (spr => this.pattern.sprite = spr)));
+    this.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, path, spr => this.pattern.sprite = spr));
     GamePageManager.gamePageInstance.SetSounds(new string[3]
     {
       "Vo/45",
@@ -248,15 +248,15 @@ public class BikePaintPopupController : BasePopUp
       });
       GamePageManager.gamePageInstance.PlayRandomSound();
       float scale = 0.8f;
-      Image component = go.transform.Find("Icon").GetComponent<Image>();
-      GameObject target = new GameObject(component.sprite.name);
+      Image icon = go.transform.Find("Icon").GetComponent<Image>();
+      GameObject target = new GameObject(icon.sprite.name);
       target.transform.parent = this.stickerContainer;
       target.transform.localPosition = new Vector3(0.0f, 1f, -0.2f);
       // Starts at zero scale so the sticker pops up to 0.8 with an overshoot.
       target.transform.localScale = Vector3.one * scale * 0.0f;
-      target.transform.DOScale(Vector3.one * scale, 0.3f).SetEase<Tweener>(Ease.OutBack);
+      target.transform.DOScale(Vector3.one * scale, 0.3f).SetEase(Ease.OutBack);
       SpriteRenderer spriteRenderer = target.AddComponent<SpriteRenderer>();
-      spriteRenderer.sprite = component.sprite;
+      spriteRenderer.sprite = icon.sprite;
       spriteRenderer.sortingLayerName = "UI";
       spriteRenderer.sortingOrder = 0;
       target.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -265,49 +265,49 @@ public class BikePaintPopupController : BasePopUp
       spriteDrag.dragOffsetZ = -1f;
       spriteDrag.isDragOriginPoint = true;
       spriteDrag.dragOffset = new Vector2(-0.25f, 0.25f);
-      spriteDrag.OnEndDragAction += (Action<SpriteDrag>) (obj =>
+      spriteDrag.OnEndDragAction += drag =>
       {
-        obj.transform.localScale = Vector3.one * scale;
+        drag.transform.localScale = Vector3.one * scale;
         // When a drag ends, a sticker that is not over a UI-layer collider is discarded by
         // shrinking it and then destroying it.
-        Collider2D[] collider2DArray = Physics2D.OverlapPointAll((Vector2) obj.transform.position, 1 << LayerMask.NameToLayer("UI"));
-        if (collider2DArray != null && collider2DArray.Length != 0)
+        Collider2D[] colliders = Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("UI"));
+        if (colliders != null && colliders.Length != 0)
           return;
-        Transform temp = obj.transform;
+        Transform temp = drag.transform;
         // Destroy here receives the SpriteDrag component, so only dragging stops; the tween
         // afterwards removes the GameObject.
-        UnityEngine.Object.Destroy((UnityEngine.Object) obj);
-        temp.DOScale(Vector3.zero, scale).SetEase<Tweener>(Ease.InBack).OnComplete<Tweener>((TweenCallback) (() => UnityEngine.Object.Destroy((UnityEngine.Object) ((Component) temp).gameObject)));
-      });
+        UnityEngine.Object.Destroy(drag);
+        temp.DOScale(Vector3.zero, scale).SetEase(Ease.InBack).OnComplete(() => UnityEngine.Object.Destroy(temp.gameObject));
+      };
       Vector3 mousePrePos = Vector3.zero;
-      spriteDrag.OnDragAction += (Action<SpriteDrag>) (obj =>
+      spriteDrag.OnDragAction += drag =>
       {
         // Flips the sticker to face the direction of horizontal mouse movement; moves of 0.01
         // pixels or less keep the current facing.
-        float num = Input.mousePosition.x - mousePrePos.x;
-        if ((double) Mathf.Abs(num) > 0.00999999977648258)
+        float moveX = Input.mousePosition.x - mousePrePos.x;
+        if (Mathf.Abs(moveX) > 0.01f)
         {
-          if ((double) num < 0.0)
+          if (moveX < 0.0f)
             spriteDrag.spriteRender.flipX = true;
           else
             spriteDrag.spriteRender.flipX = false;
         }
         mousePrePos = Input.mousePosition;
-        Collider2D[] collider2DArray = Physics2D.OverlapPointAll((Vector2) obj.transform.position, 1 << LayerMask.NameToLayer("UI"));
-        if (collider2DArray == null || collider2DArray.Length == 0)
+        Collider2D[] colliders = Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("UI"));
+        if (colliders == null || colliders.Length == 0)
         {
           // Outside the drop area the sticker wobbles and turns grey to show that releasing it
           // there will discard it.
-          float num1 = Mathf.Sin((float) Time.frameCount) * 0.1f;
-          ((Component) spriteDrag).transform.localScale += new Vector3(num1, num1, 1f);
+          float wobble = Mathf.Sin(Time.frameCount) * 0.1f;
+          spriteDrag.transform.localScale += new Vector3(wobble, wobble, 1f);
           spriteRenderer.color = Color.gray;
         }
         else
         {
-          obj.transform.localScale = Vector3.one * scale;
+          drag.transform.localScale = Vector3.one * scale;
           spriteRenderer.color = Color.white;
         }
-      });
+      };
     }
   }
 
@@ -317,24 +317,24 @@ public class BikePaintPopupController : BasePopUp
   /// </summary>
   private float[] RGBConvertToHSV(Color32 rgb)
   {
-    float num1 = (float) rgb.r;
-    float num2 = (float) rgb.g;
-    float num3 = (float) rgb.b;
-    float[] numArray = new float[3];
-    float num4 = Math.Max(num1, Math.Max(num2, num3));
-    float num5 = Math.Min(num1, Math.Min(num2, num3));
-    if ((double) num1 == (double) num4)
-      numArray[0] = (float) (((double) num2 - (double) num3) / ((double) num4 - (double) num5));
-    if ((double) num2 == (double) num4)
-      numArray[0] = (float) (2.0 + ((double) num3 - (double) num1) / ((double) num4 - (double) num5));
-    if ((double) num3 == (double) num4)
-      numArray[0] = (float) (4.0 + ((double) num1 - (double) num2) / ((double) num4 - (double) num5));
-    numArray[0] *= 60f;
-    if ((double) numArray[0] < 0.0)
-      numArray[0] += 360f;
-    numArray[1] = num4;
-    numArray[2] = (num4 - num5) / num4;
-    return numArray;
+    float red = rgb.r;
+    float green = rgb.g;
+    float blue = rgb.b;
+    float[] hsv = new float[3];
+    float max = Math.Max(red, Math.Max(green, blue));
+    float min = Math.Min(red, Math.Min(green, blue));
+    if (red == max)
+      hsv[0] = (green - blue) / (max - min);
+    if (green == max)
+      hsv[0] = 2.0f + (blue - red) / (max - min);
+    if (blue == max)
+      hsv[0] = 4.0f + (red - green) / (max - min);
+    hsv[0] *= 60f;
+    if (hsv[0] < 0.0f)
+      hsv[0] += 360f;
+    hsv[1] = max;
+    hsv[2] = (max - min) / max;
+    return hsv;
   }
 
   /// <summary>
@@ -343,38 +343,29 @@ public class BikePaintPopupController : BasePopUp
   /// </summary>
   private float[] rgb2hsv(Color32 color)
   {
-    int r = (int) color.r;
-    int g = (int) color.g;
-    int b = (int) color.b;
-    float num1 = 0.0f;
-    float num2 = 0.0f;
-    float num3 = 0.0f;
-    float[] numArray = new float[3];
-    float val1_1 = (float) r / (float) byte.MaxValue;
-    float val1_2 = (float) g / (float) byte.MaxValue;
-    float val1_3 = (float) b / (float) byte.MaxValue;
-    float num4 = Math.Min(val1_1, Math.Min(val1_2, val1_3));
-    float num5 = Math.Max(val1_1, Math.Max(val1_2, val1_3));
-    if ((double) num4 == (double) num5)
+    int r = color.r;
+    int g = color.g;
+    int b = color.b;
+    float[] hsv = new float[3];
+    float red = r / (float) byte.MaxValue;
+    float green = g / (float) byte.MaxValue;
+    float blue = b / (float) byte.MaxValue;
+    float min = Math.Min(red, Math.Min(green, blue));
+    float max = Math.Max(red, Math.Max(green, blue));
+    if (min == max)
     {
-      float num6 = num4;
-      float[] numArray1;
-      float[] numArray2 = numArray1 = numArray;
-      numArray1[1] = numArray1[0] = 0.0f;
-      numArray2[2] = num6;
-      return numArray;
+      hsv[1] = hsv[0] = 0.0f;
+      hsv[2] = min;
+      return hsv;
     }
-    float num7 = (double) val1_1 != (double) num4 ? ((double) val1_3 != (double) num4 ? val1_3 - val1_1 : val1_1 - val1_2) : val1_2 - val1_3;
-    float num8 = (double) val1_1 != (double) num4 ? ((double) val1_3 != (double) num4 ? 5f : 1f) : 3f;
-    // Pure red (1,0,0) has its minimum on green, so the sector offset is 5 and the ratio (0 - 1) /
-    // 1 = -1, giving 60 * (5 + 1) = 360.
-    float num9 = 60f * (num8 - num7 / (num5 - num4));
-    float num10 = (float) (((double) num5 - (double) num4) / (double) num5);
-    float num11 = num5;
-    numArray[0] = num9;
-    numArray[1] = num10;
-    numArray[2] = num11;
-    return numArray;
+    float delta = red != min ? (blue != min ? blue - red : red - green) : green - blue;
+    float sector = red != min ? (blue != min ? 5f : 1f) : 3f;
+    // Pure red (1,0,0) has its minimum on green and blue, so the sector offset is 1 and the ratio
+    // (1 - 0) / 1 = 1, giving 60 * (1 - 1) = 0.
+    hsv[0] = 60f * (sector - delta / (max - min));
+    hsv[1] = (max - min) / max;
+    hsv[2] = max;
+    return hsv;
   }
 
   /// <summary>
@@ -384,16 +375,16 @@ public class BikePaintPopupController : BasePopUp
   {
     ConfirmPopUpController alert = ConfirmPopUpController.CreateAlert();
     alert.txtInfo.fontSize += 5;
-    alert.Show("Delete it?", (Action<bool>) (obj =>
+    alert.Show("Delete it?", confirmed =>
     {
-      if (!obj)
+      if (!confirmed)
         return;
       this.ResetBGColor();
-      this.pattern.sprite = (Sprite) null;
+      this.pattern.sprite = null;
       this.bandagePaint.ClearCanvas();
-      foreach (Transform componentsInChild in this.stickerContainer)
-        UnityEngine.Object.Destroy((UnityEngine.Object) componentsInChild.gameObject);
-    }));
+      foreach (Transform sticker in this.stickerContainer)
+        UnityEngine.Object.Destroy(sticker.gameObject);
+    });
   }
 
   protected override void OnClose()
