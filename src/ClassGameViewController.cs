@@ -67,8 +67,8 @@ public class ClassGameViewController : BaseView
 
     public void OnTool1HoverTarget(CollisionTriggerTool tool)
     {
-        JigsawSecondPopController a = ClassPageManager.Instance.uiController.ShowClassPopup(tool.transform);
-        a.OnFinished += () =>
+        JigsawSecondPopController popup = ClassPageManager.Instance.uiController.ShowClassPopup(tool.transform);
+        popup.OnFinished += () =>
         {
             AudioManager.Instance.PlaySoundEffect("Vo/69");
             ClassPageManager.Instance.quanpingsmallParticle.transform.position = Vector3.zero;
@@ -85,7 +85,6 @@ public class ClassGameViewController : BaseView
     /// </summary>
     public void OnTool2HoverTarget(CollisionTriggerTool tool)
     {
-        Vector2 v2 = tool.currentCollider.transform.position;
         tool.GetComponent<CollisionTriggerTool>().draggingTips[0].gameObject.SetActive(false);
         tool.transform.DOMove(tool.currentCollider.transform.position + new Vector3(0, -1, 0), 1f);
         tool.GetComponent<UGUIDrag>().enabled = false;
@@ -228,8 +227,8 @@ public class ClassGameViewController : BaseView
 
     public void OnTool5HoverTarget(CollisionTriggerTool tool)
     {
-        JigsawSecondPopController a = ClassPageManager.Instance.uiController.ShowDNAPopup(tool.transform);
-        a.OnFinished += () =>
+        JigsawSecondPopController popup = ClassPageManager.Instance.uiController.ShowDNAPopup(tool.transform);
+        popup.OnFinished += () =>
         {
             ClassPageManager.Instance.quanpingsmallParticle.transform.position = Vector3.zero;
             ClassPageManager.Instance.quanpingsmallParticle.Play();
@@ -264,8 +263,8 @@ public class ClassGameViewController : BaseView
         StartCoroutine(DelayCallBack(1.5f,()=>
         {
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
-            Transform sa = Resources.Load<Transform>("StarAnimImage");
-            Transform StarAnimImage = Instantiate(sa);
+            Transform StarAnimPrefab = Resources.Load<Transform>("StarAnimImage");
+            Transform StarAnimImage = Instantiate(StarAnimPrefab);
             StarAnimImage.DOMove(t.transform.position+ new Vector3(0.2f,0,0), 0.5f).SetDelay(0.5f).OnComplete(()=> {
                 Destroy(StarAnimImage.gameObject);
             });
@@ -276,16 +275,16 @@ public class ClassGameViewController : BaseView
         {
             //完成  
             t.SendMessage("OnComplete");
-            int c = 0;
+            int doneCount = 0;
             foreach(var tool in tools)
             {
                 if(tool.Complete)
                 {
-                    c++;
+                    doneCount++;
                 }
             }
             // Five is the number of tools; completion only counts when all five report Complete.
-            if(c==5)
+            if(doneCount==5)
             {
                 StartCoroutine(ShowFinishDialog());
             }
@@ -293,7 +292,7 @@ public class ClassGameViewController : BaseView
             {
                 // Picks the next tool by completed count, which assumes tools finish in array
                 // order; for example, with two done, tools[2] is enabled.
-                UIToolCompleteCheck tool = tools[c];
+                UIToolCompleteCheck tool = tools[doneCount];
                 tool.SetTouchEnable(true);
             }
         }));
@@ -301,9 +300,9 @@ public class ClassGameViewController : BaseView
 
     void ShowMagicParticle()
     {
-        Transform sa = Resources.Load<Transform>("MagicParticle");
-        Transform sa1 = Instantiate(sa);
-        sa1.gameObject.SetActive(true);
+        Transform MagicParticlePrefab = Resources.Load<Transform>("MagicParticle");
+        Transform MagicParticle = Instantiate(MagicParticlePrefab);
+        MagicParticle.gameObject.SetActive(true);
     }
 
     IEnumerator ShowFinishDialog()

@@ -80,9 +80,9 @@ public class CleanGameViewController : BaseView
 
     private void ShowMagicParticle()
     {
-        Transform go = Resources.Load<Transform>("MagicParticle");
-        Transform t = Instantiate(go);
-        t.gameObject.SetActive(true);
+        Transform MagicParticlePrefab = Resources.Load<Transform>("MagicParticle");
+        Transform MagicParticle = Instantiate(MagicParticlePrefab);
+        MagicParticle.gameObject.SetActive(true);
     }
 
     public void OnToolTouchBegin(CollisionTriggerTool tool)
@@ -157,7 +157,7 @@ public class CleanGameViewController : BaseView
             tool.RemoveCurrentCollider(() => {
                 tool.GetComponent<FoamCleanTool>().RemoveAllFoam();
                 tool.drager.BackPosition();
-                tool.drager.OnTweenOverAction += new System.Action<UGUIDrag>((obj) => {
+                tool.drager.OnTweenOverAction += (obj) => {
                     // tools[1] is switched back on here and marked done after the shower finishes.
                     var tweezer = tools[1].gameObject;
                     tweezer.SetActive(true);
@@ -165,7 +165,7 @@ public class CleanGameViewController : BaseView
                     tweezer.GetComponent<UIToolCompleteCheck>().SetTouchEnable(false);
                     SetToolDone(tweezer);
                     tool.gameObject.SetActive(false);
-                });
+                };
             }, true);
 
 
@@ -202,11 +202,11 @@ public class CleanGameViewController : BaseView
                         {
                             tool.SetDragEnable(false);
                             tool.drager.BackPosition();
-                            tool.drager.OnTweenOverAction += new System.Action<UGUIDrag>((obj) =>
+                            tool.drager.OnTweenOverAction += (obj) =>
                             {
                                 AudioManager.Instance.PlaySoundEffect("Vo/f_great");
                                 SetToolDone(tool.gameObject);
-                            });
+                            };
                         }, false);
                     }
                     else
@@ -308,7 +308,7 @@ public class CleanGameViewController : BaseView
     {
         CollisionTriggerTool tool = tools[4].GetComponent<CollisionTriggerTool>();
         Transform currentTarget = tool.currentCollider.transform;
-        Bone2D.Slot sprR = tool.currentCollider.transform.parent.GetComponent<Bone2D.Slot>();
+        Bone2D.Slot slot = tool.currentCollider.transform.parent.GetComponent<Bone2D.Slot>();
         // Animation index 2 plays for one second, then index 3 takes over.
         tool.GetComponentInChildren<Armature>().animIndex = 2f;
         StartCoroutine(DelayCallBack(1, () => {
@@ -318,15 +318,15 @@ public class CleanGameViewController : BaseView
         AudioManager.Instance.PlaySoundEffect("Sounds/LV3/cream", 1.0f, 1.3f);
         // Fades the ointment target slot to fully clear over 3.5 seconds; the collider is removed
         // and the tool returned only after the fade ends.
-        DOTween.To(()=>sprR.color, (c)=>sprR.color = c, Color.clear, 3.5f).OnComplete(() =>
+        DOTween.To(()=>slot.color, (c)=>slot.color = c, Color.clear, 3.5f).OnComplete(() =>
         {
             tool.RemoveCurrentCollider(() =>
             {
                 // SetToolDone runs when the return tween finishes, which is started by the
                 // BackPosition call below.
-                tool.drager.OnTweenOverAction += new System.Action<UGUIDrag>((obj) => {
+                tool.drager.OnTweenOverAction += (obj) => {
                     SetToolDone(tool.gameObject);
-                });
+                };
             }, true);
             tool.SetDragEnable(true);
             tool.drager.BackPosition();
@@ -358,11 +358,11 @@ public class CleanGameViewController : BaseView
         }
         StartCoroutine(DelayCallBack(1.5f, () =>{
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
-            Transform go = Resources.Load<Transform>("StarAnimImage");
-            Transform StarAnimImage = Instantiate(go);
-            StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f,0,0), 0.5f).SetDelay(0.5f).OnComplete((() => {
+            Transform StarAnimPrefab = Resources.Load<Transform>("StarAnimImage");
+            Transform StarAnimImage = Instantiate(StarAnimPrefab);
+            StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f,0,0), 0.5f).SetDelay(0.5f).OnComplete(() => {
                 Destroy(StarAnimImage.gameObject);
-            }));
+            });
         }));
         CleanPageManager.Instance.quanpingParticle.Play();
         // The raycast target comes back only after this delay, so the tool cannot be tapped again

@@ -40,7 +40,7 @@ public class FinishGameViewController : BaseView
     private void ShowMagicParticle()
     {
         var magicParticle = Resources.Load<Transform>("MagicParticle");
-        var particle = Instantiate(magicParticle) as Transform;
+        var particle = Instantiate(magicParticle);
         particle.gameObject.SetActive(true);
     }
 

@@ -365,8 +365,8 @@ public class MakeupGameViewController : BaseView {
 		}
 		StartCoroutine (DelayCallBack (1.5f, () => {
 			AudioManager.Instance.PlaySoundEffect("UI/tool_done");
-			Transform img = Resources.Load<Transform> ("StarAnimImage");
-			Transform StarAnimImage = Instantiate<Transform> (img);
+			Transform StarAnimPrefab = Resources.Load<Transform> ("StarAnimImage");
+			Transform StarAnimImage = Instantiate<Transform> (StarAnimPrefab);
 			StarAnimImage.DOMove (t.transform.position + new Vector3 (0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete (() => {
 				Destroy (StarAnimImage.gameObject);
 			});

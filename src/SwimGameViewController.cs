@@ -70,12 +70,12 @@ public class SwimGameViewController : BaseView
     {
         // Each hover tick lowers the stain's alpha by 0.01, so a stain at full alpha needs about
         // 100 ticks before it is removed.
-        SpriteRenderer c=tool.currentCollider.GetComponent<SpriteRenderer>();
-        Color v=c.color;
-        v.a-=0.01f;
-        if(v.a<=0)
+        SpriteRenderer stain=tool.currentCollider.GetComponent<SpriteRenderer>();
+        Color color=stain.color;
+        color.a-=0.01f;
+        if(color.a<=0)
 		{
-			v.a=0;
+			color.a=0;
 			tool.RemoveCurrentCollider(()=>{
 				tool.drager.BackPosition();
 				// Added after BackPosition has started, which relies on OnTweenOverAction firing
@@ -90,15 +90,15 @@ public class SwimGameViewController : BaseView
 				tool.enabled=false;
 			},true);
 			// Share of targets done, e.g. 5 total with 2 left gives 0.6.
-			var p=(float)(tool.totalColliderCount-tool.targetColliderCount)/tool.totalColliderCount;
-    		Messenger.DispatchEvent<string,float>("event_set_progress_indicator_progress",tool.name, p);
+			var progress=(float)(tool.totalColliderCount-tool.targetColliderCount)/tool.totalColliderCount;
+    		Messenger.DispatchEvent<string,float>("event_set_progress_indicator_progress",tool.name, progress);
 						
-			SwimPageManager.Instance.quanpingsmallParticle.transform.position=c.transform.position;
+			SwimPageManager.Instance.quanpingsmallParticle.transform.position=stain.transform.position;
             SwimPageManager.Instance.quanpingsmallParticle.Play();
             AudioManager.Instance.PlaySoundEffect("UI/shiny", 1, 0);
 		}
 		
-		c.color=v;
+		stain.color=color;
     }
     #endregion
 
@@ -149,32 +149,31 @@ public class SwimGameViewController : BaseView
 
     #region 动态垃圾捡西瓜皮
     public Transform leafPos;
-    private int leafIndex1 = 0;
-    private int leafIndex2;
+    private int caughtLeafCount = 0;
     public void OnTool3Hover(CollisionTriggerTool tool)
     {
         // Each caught item lands 0.3 units further along x at leafPos, so the pieces line up side
         // by side.
-        posX.x += 0.3f;
+        leafLandingPos.x += 0.3f;
         Destroy(tool.currentCollider.transform.parent.GetChild(0).gameObject);
         tool.SetDragEnable(false);
         AudioManager.Instance.PlaySoundEffect("Sounds/LV1/pickles_flyback", 1, 1);
         tool.GetComponentInChildren<Armature>().animIndex = 1;
         tool.currentCollider.transform.parent.parent = tool.transform.Find("TriggerPos").transform;
-        // Vector3.zero * 0 is still zero; this snaps the item onto the trigger point.
-        tool.currentCollider.transform.parent.localPosition = Vector3.zero * 0;
+        // Snaps the item onto the trigger point.
+        tool.currentCollider.transform.parent.localPosition = Vector3.zero;
         StartCoroutine(DelayCallBack(0.15f, () =>
         {
             tool.currentCollider.transform.parent.parent = tool.transform.Find("nets").Find("slots").Find("3").transform;
-            tool.currentCollider.transform.parent.localPosition = Vector3.zero * 0;
+            tool.currentCollider.transform.parent.localPosition = Vector3.zero;
         }));
 
         // Runs after the 0.15 second reparent into the net slot, so the item flies off from the
         // net.
         StartCoroutine(DelayCallBack(0.8f, () =>
         {
-            leafIndex1++;
-            var endPos = new Vector3(posX.x, leafPos.position.y, leafPos.position.z);
+            caughtLeafCount++;
+            var endPos = new Vector3(leafLandingPos.x, leafPos.position.y, leafPos.position.z);
             tool.currentCollider.transform.parent.DORotate(new Vector3(0,0,60),0.6f,RotateMode.FastBeyond360);
             tool.currentCollider.transform.parent.DOMove(endPos, 0.6f).OnComplete(() => 
             {
@@ -184,7 +183,7 @@ public class SwimGameViewController : BaseView
                 Destroy(tool.currentCollider.gameObject);
                 tool.GetComponentInChildren<Armature>().animIndex = 0;
                 // After the fifth item the net tool is swapped for the broom tool.
-                if(leafIndex1 == 5)
+                if(caughtLeafCount == 5)
                 {
                     tool.gameObject.SetActive(false);
                     besomTool.SetActive(true);
@@ -196,7 +195,7 @@ public class SwimGameViewController : BaseView
 
     #region 刷子弄走物品
     public GameObject besomTool;
-    private Vector3 posX;
+    private Vector3 leafLandingPos;
     private bool _isBesomWorking;
     public void OnBesomHover(CollisionTriggerTool tool)
     {
@@ -218,10 +217,10 @@ public class SwimGameViewController : BaseView
             });
         }
 
-        (target.parent.DOLocalMoveX(-0.3f, 0.3f, false).SetRelative(true).OnComplete(() =>
+        target.parent.DOLocalMoveX(-0.3f, 0.3f, false).SetRelative(true).OnComplete(() =>
         {
             collider.enabled = true;
-        })).SetEase(Ease.OutSine);
+        }).SetEase(Ease.OutSine);
 
         collider.enabled = false;
         // Once the item has been pushed past x = -0.9 it slides away and the broom step ends,
@@ -313,7 +312,7 @@ public class SwimGameViewController : BaseView
 
     #region 自由DIY回调
     public Transform diyPOS;
-    public void SwimPoorDIYBack(AddSwimPopupController cor, int balloonNum, int chairNum, int garnishNum)
+    public void SwimPoorDIYBack(AddSwimPopupController popup, int balloonNum, int chairNum, int garnishNum)
     {
         AudioManager.Instance.PlaySoundEffect("Vo/f_welldone", 1, 0);
         // The popup's selection indexes set the display index of the matching slots on the
@@ -372,10 +371,10 @@ public class SwimGameViewController : BaseView
     /// </summary>
     private void SetToolDone(GameObject t)
     {
-        var @case = t.GetComponent<CollisionTriggerTool>();
-        if (@case)
+        var collisionTool = t.GetComponent<CollisionTriggerTool>();
+        if (collisionTool)
         {
-            @case.SetDragEnable(false);
+            collisionTool.SetDragEnable(false);
         }
         var image = t.GetComponent<Image>();
         if (image)
@@ -433,8 +432,8 @@ public class SwimGameViewController : BaseView
 
     private void ShowMagicParticle()
     {
-        Transform MagicParticleprefab = Resources.Load<Transform>("MagicParticle");
-        Transform MagicParticle = Instantiate(MagicParticleprefab);
+        Transform MagicParticlePrefab = Resources.Load<Transform>("MagicParticle");
+        Transform MagicParticle = Instantiate(MagicParticlePrefab);
         MagicParticle.gameObject.SetActive(true);
     }
 

@@ -51,8 +51,6 @@ public class WashGameViewController : BaseView {
     {
         tool.SetDragEnable(false);
 
-        var targetTool = tool.currentCollider.transform;
-
         // The offset moves the tool's trigger point onto the collider, with the DOMove below
         // applying it as a relative move.
         Vector3 offset = tool.currentCollider.transform.position - tool.drager.triggerPos.transform.position;
@@ -175,8 +173,6 @@ public class WashGameViewController : BaseView {
     {
         tool.SetDragEnable(false);
 
-        var targetTool = tool.currentCollider.transform;
-
         Vector3 offset = tool.currentCollider.transform.position - tool.drager.triggerPos.transform.position;
         mainArmature.animator.CrossFade("ouch", 0.1f);
         tool.transform.DOMove(offset, 0.5f).SetRelative().OnComplete(() =>
@@ -207,10 +203,10 @@ public class WashGameViewController : BaseView {
 
         var tool = tools[2];
         var cTool = tool.GetComponent<CollisionTriggerTool>();
-        var targetTool = cTool.currentCollider.transform;
+        var target = cTool.currentCollider.transform;
 
         // The first sibling of the hit collider is hidden, removing that pimple from view.
-        targetTool.transform.parent.GetChild(0).gameObject.SetActive(false);
+        target.parent.GetChild(0).gameObject.SetActive(false);
         // SetToolDone runs once the drager finishes its return tween started below.
         cTool.RemoveCurrentCollider(() =>
         {
@@ -223,7 +219,7 @@ public class WashGameViewController : BaseView {
         cTool.drager.BackPosition();
         cTool.SetDragEnable(true);
 
-        WashPageManager.Instance.quanpingsmallParticle.transform.position = targetTool.position;
+        WashPageManager.Instance.quanpingsmallParticle.transform.position = target.position;
         WashPageManager.Instance.quanpingsmallParticle.Play();
 
         AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -345,8 +341,8 @@ public class WashGameViewController : BaseView {
         tool.GetComponent<RectTransform>().anchoredPosition = new Vector2(-483f, -122f);
         tool.gameObject.SetActive(false);
 
-        var targetTool = tool.currentCollider.transform;
-        var arm = targetTool.GetChild(0).GetComponent<Bone2D.Armature>();
+        var target = tool.currentCollider.transform;
+        var arm = target.GetChild(0).GetComponent<Bone2D.Armature>();
         arm.transform.Find("slots").Find("cup_2").GetComponent<Slot>().displayIndex = juiceBottleIndex;
         arm.gameObject.SetActive (true);
         AudioManager.Instance.PlaySoundEffect("Sounds/LV4/drink", 1f,2f);
@@ -423,8 +419,8 @@ public class WashGameViewController : BaseView {
         {
             AudioManager.Instance.PlaySoundEffect("UI/tool_done");
 
-            Transform star = Resources.Load<Transform>("StarAnimImage");
-            Transform StarAnimImage = Transform.Instantiate(star);
+            Transform StarAnimPrefab = Resources.Load<Transform>("StarAnimImage");
+            Transform StarAnimImage = Transform.Instantiate(StarAnimPrefab);
             StarAnimImage.DOMove(t.transform.position + new Vector3(0.2f, 0f, 0), 0.5f).SetDelay(0.5f)
            .OnComplete(() =>
            {
@@ -443,27 +439,27 @@ public class WashGameViewController : BaseView {
             {
                 image.raycastTarget = true;
             }
-            int i = 0;
+            int doneCount = 0;
             foreach (UIToolCompleteCheck c in this.tools)
             {
-                if (c.Complete) i++;
+                if (c.Complete) doneCount++;
             }
 
-            print(i);
-            if (i == 5)
+            print(doneCount);
+            if (doneCount == 5)
             {
                 StartCoroutine(OnGameDone());
             }
-            else if (i == 1)
+            else if (doneCount == 1)
             {
                 creamTool.SetTouchEnable(true);
             }
 
             else
             {
-                // tools[i] is the next tool when tools complete in array order; a count of 2
+                // tools[doneCount] is the next tool when tools complete in array order; a count of 2
                 // enables tools[2] even if a different tool was finished second.
-                var tool = tools[i];
+                var tool = tools[doneCount];
                 tool.SetTouchEnable(true);
             }
 
@@ -473,9 +469,9 @@ public class WashGameViewController : BaseView {
 
     void ShowMagicParticle()
     {
-        Transform a = Resources.Load<Transform>("MagicParticle");
-        Transform bVocabularyItem = Transform.Instantiate(a);
-        bVocabularyItem.gameObject.SetActive(true);
+        Transform MagicParticlePrefab = Resources.Load<Transform>("MagicParticle");
+        Transform MagicParticle = Transform.Instantiate(MagicParticlePrefab);
+        MagicParticle.gameObject.SetActive(true);
     }
 
      IEnumerator OnGameDone()
