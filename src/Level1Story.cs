@@ -23,7 +23,7 @@ public class Level1Story : LevelStoryBase
 
         // One speaker side for each dialogue line, consumed in order. There must be at least as
         // many entries as lines, or StartDialogue indexes past the end.
-        DD[] _temp = {
+        DD[] directions = {
             DD.RIGHT,
             DD.RIGHT,
             DD.RIGHT,
@@ -43,7 +43,7 @@ public class Level1Story : LevelStoryBase
             DD.LEFT,
         };
 
-        _direction = _temp.ToList();
+        _direction = directions.ToList();
     }
 
     void StartAnimation()

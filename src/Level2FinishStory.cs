@@ -29,7 +29,7 @@ public class Level2FinishStory : LevelStoryBase
     protected override void ReadData()
     {
         base.ReadData();
-        DD[] dds = new DD[]
+        DD[] directions = new DD[]
         {
             DD.LEFT,
             DD.RIGHT , 
@@ -37,7 +37,7 @@ public class Level2FinishStory : LevelStoryBase
         };
         // Needs one entry per dialogue line, because StartDialogue removes one from the front each
         // time.
-        _direction = dds.ToList();
+        _direction = directions.ToList();
     }
 
     void StartAnimation()

@@ -26,7 +26,7 @@ public class Level5FinishStory : LevelStoryBase
 	{
 		base.ReadData();
 		_direction = new[] {
-				DD.LEFT,DD.LEFT,LevelStoryBase.DD.LEFT,LevelStoryBase.DD.LEFT }.ToList();
+				DD.LEFT,DD.LEFT,DD.LEFT,DD.LEFT }.ToList();
 	}
 
 	void StartAnimation()
@@ -56,7 +56,7 @@ public class Level5FinishStory : LevelStoryBase
 
 		CheckRoleAnimation(data);
 
-        var dir = _direction[0] == 0 ? false : true;
+        var dir = _direction[0] == DD.LEFT ? false : true;
         _direction.RemoveAt(0);
 
         yield return new WaitForSeconds(2.5f);

@@ -46,7 +46,7 @@ public class Level5Story : LevelStoryBase
 
 		CheckRoleAnimation(data);
 
-        var dir = _direction[0] == 0 ? false : true;
+        var dir = _direction[0] == DD.LEFT ? false : true;
         _direction.RemoveAt(0);
 
         float time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => {});

@@ -37,8 +37,8 @@ public class Level6Story : LevelStoryBase
 	{
 		base.ReadData();
 		_direction = new[] {
-				DD.RIGHT,DD.RIGHT,LevelStoryBase.DD.RIGHT,LevelStoryBase.DD.RIGHT
-                ,LevelStoryBase.DD.RIGHT,DD.RIGHT,DD.LEFT,DD.RIGHT,DD.RIGHT }.ToList();
+				DD.RIGHT,DD.RIGHT,DD.RIGHT,DD.RIGHT
+                ,DD.RIGHT,DD.RIGHT,DD.LEFT,DD.RIGHT,DD.RIGHT }.ToList();
 	}
 
 	void StartAnimation()
@@ -62,10 +62,8 @@ public class Level6Story : LevelStoryBase
 
 		CheckRoleAnimation(data);
 
-        var dir = _direction[0] == 0 ? false : true;
+        var dir = _direction[0] == DD.LEFT ? false : true;
         _direction.RemoveAt(0);
-
-        int index = _totalDialogueCount - _datas.Count;
 
         float time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => {});
 
@@ -154,7 +152,7 @@ public class Level6Story : LevelStoryBase
         while (soundIndex < 6)
         {
             string soundName = "Sounds/LV6/next" + soundIndex;
-            float dt =AudioHelper.Instance.PlaySoundEffect(soundName);
+            float clipLength =AudioHelper.Instance.PlaySoundEffect(soundName);
             soundIndex++;
             if(soundIndex == 2)
             {
@@ -165,11 +163,11 @@ public class Level6Story : LevelStoryBase
             if (soundIndex  >= 2)
             {
                 nextText.text = string.Empty;
-                nextText.DOText(nextStrings[soundIndex - 2], dt - 0.2f, true);
+                nextText.DOText(nextStrings[soundIndex - 2], clipLength - 0.2f, true);
                 nextDisplay.DOAnchorPosX(-768, 0.7f).SetRelative();
             }
             
-            yield return new WaitForSeconds(dt + 0.8f);
+            yield return new WaitForSeconds(clipLength + 0.8f);
         }
         AudioManager.Instance.StopMusicByPath("Sounds/LV6/type");
         if (!PluginManager.Instance.IsAdRemovedByIAP)
