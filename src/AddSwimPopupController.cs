@@ -113,8 +113,8 @@ public class AddSwimPopupController : BasePopUp
     public void ClearAll() {
         ConfirmPopUpController _popup = ConfirmPopUpController.CreateAlert();
         _popup.txtInfo.fontSize += 5;
-        _popup.Show("Delete it?", (obj)=>{
-            if(obj) {
+        _popup.Show("Delete it?", (confirmed)=>{
+            if(confirmed) {
                 swim.transform.GetChild(0).Find("slots").Find("small4").GetComponent<Bone2D.Slot>().displayIndex = -1;
                 balloonNum = -1;
                 swim.transform.GetChild(0).Find("slots").Find("chair9").GetComponent<Bone2D.Slot>().displayIndex = -1;

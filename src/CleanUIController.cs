@@ -193,15 +193,15 @@ public class CleanUIController : MonoBehaviour
             {
                 // allowSwitchOff is lifted for the reset because a toggle group that forbids it
                 // would keep one toggle on.
-                foreach (Transform item in m_SecondContent)
+                foreach (Transform bar in m_SecondContent)
                 {
-                    var g = item.GetComponent<ToggleGroup>();
-                    g.allowSwitchOff = true;
-                    foreach (Transform item1 in item)
+                    var toggleGroup = bar.GetComponent<ToggleGroup>();
+                    toggleGroup.allowSwitchOff = true;
+                    foreach (Transform tool in bar)
                     {
-                        item1.GetComponent<Toggle>().isOn = false;
+                        tool.GetComponent<Toggle>().isOn = false;
                     }
-                    g.allowSwitchOff = false;
+                    toggleGroup.allowSwitchOff = false;
                 }
 
 

@@ -80,7 +80,7 @@ public class HomePageManager : GamePageManager
 		{
 			foreach(var asset in preLoadTextures)
 			{
-				StartCoroutine(LoadAssetx(asset));
+				StartCoroutine(LoadAsset(asset));
 			}
 		}
 		else
@@ -93,7 +93,7 @@ public class HomePageManager : GamePageManager
 	/// Loads one asset into either the cached or the loaded dictionaries, depending on asset.cache,
 	/// and skips it if its path is already present.
 	/// </summary>
-	IEnumerator LoadAssetx(Asset asset)
+	IEnumerator LoadAsset(Asset asset)
 	{
 		if(asset.folder == AssetPath.Resources)
 		{
@@ -199,7 +199,7 @@ public class HomePageManager : GamePageManager
 		{
 			// Any folder other than Resources is read from streaming assets, unless the path is
 			// already in the matching dictionary.
-			bool check = true;
+			bool needsLoad = true;
 			if(asset.cache)
 			{
 				switch(asset.type)
@@ -208,7 +208,7 @@ public class HomePageManager : GamePageManager
 				{
 					if(cachedTexture2D.ContainsKey(asset.path))
 					{
-						check = false;
+						needsLoad = false;
 					}
 				}
 					break;
@@ -216,7 +216,7 @@ public class HomePageManager : GamePageManager
 				{
 					if(cachedSprite.ContainsKey(asset.path))
 					{
-						check = false;
+						needsLoad = false;
 					}
 				}
 					break;
@@ -230,7 +230,7 @@ public class HomePageManager : GamePageManager
 				{
 					if(loadedTexture2D.ContainsKey(asset.path))
 					{
-						check = false;
+						needsLoad = false;
 					}
 				}
 					break;
@@ -238,7 +238,7 @@ public class HomePageManager : GamePageManager
 				{
 					if(loadedSprite.ContainsKey(asset.path))
 					{
-						check = false;
+						needsLoad = false;
 					}
 				}
 					break;
@@ -246,7 +246,7 @@ public class HomePageManager : GamePageManager
 			}
 			
 			
-			if(check)
+			if(needsLoad)
 			{
 				WWW www = new WWW(ResManager.streamingAssetPath+asset.path);
 				yield return www;
@@ -389,8 +389,8 @@ public class HomePageManager : GamePageManager
         ConfirmPopUpController _popup = ConfirmPopUpController.CreateAlert();
         // This enlarges the text of this alert instance only.
         _popup.txtInfo.fontSize += 5;
-        _popup.Show("Reset all progress?", (obj)=>{
-            if(obj) {
+        _popup.Show("Reset all progress?", (confirmed)=>{
+            if(confirmed) {
                 UnlockManager.instance.ResetMapLevel();
             }
         });

@@ -11,7 +11,7 @@ public class KillPopupController : BasePopUp
     public RectTransform clearn;
     public RectTransform handUI;
     public RectTransform handUIPos;
-    int index = 0;
+    int pickCount = 0;
     int killCount = 0;
     void Awake()
     {
@@ -62,13 +62,13 @@ public class KillPopupController : BasePopUp
     }
     public void Change(GameObject go)
     {
-        if(index < 1)
+        if(pickCount < 1)
         {
             clearn.gameObject.SetActive(true);
             handUI.gameObject.SetActive(true);
             handUI.DOAnchorPos(handUIPos.anchoredPosition, 1.5f).SetLoops(-1);
         }
-        index++;
+        pickCount++;
         clearn.transform.GetChild(0).Find("slots/insectifuge_1").GetComponent<Slot>().displayIndex = go.GetIndexInParent();
 
     }

@@ -130,8 +130,8 @@ public class MakeJuicePopupController : BasePopUp {
 	/// Each fruit overwrites the colour, so the last one dropped decides the juice.
 	/// </summary>
 	public void OnFruitHover(CollisionTriggerTool tool) {
-		var rig = tool.GetComponent<ColorFruit> ();
-		juiceColorIndex = (int)rig.juiceColor;
+		var fruit = tool.GetComponent<ColorFruit> ();
+		juiceColorIndex = (int)fruit.juiceColor;
 		ChangeJuiceColor (juiceColorIndex);
 		// Exactly the third fruit disables the rest and starts the milk step after 1 s.
 		if(++_fruitAddCount == 3) {

@@ -144,15 +144,15 @@ public class MakeupUIController : MonoBehaviour
         secondBar.DOAnchorPosX(-120, .4f).SetDelay(0.4f).SetEase(Ease.InBack).OnComplete(() =>
         {
             // The group must allow switch-off while its toggles are reset, or it keeps one on.
-            foreach (Transform item in m_SecondContent)
+            foreach (Transform bar in m_SecondContent)
             {
-                var g = item.GetComponent<ToggleGroup>();
-                g.allowSwitchOff = true;
-                foreach (Transform item1 in item)
+                var toggleGroup = bar.GetComponent<ToggleGroup>();
+                toggleGroup.allowSwitchOff = true;
+                foreach (Transform tool in bar)
                 {
-                    item1.GetComponent<Toggle>().isOn = false;
+                    tool.GetComponent<Toggle>().isOn = false;
                 }
-                g.allowSwitchOff = false;
+                toggleGroup.allowSwitchOff = false;
             }
             secondBar.gameObject.SetActive(false);
         });

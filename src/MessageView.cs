@@ -59,12 +59,12 @@ public class MessageView : MonoBehaviour{
 		// and throws.
 		messageDatas = new MessageData[data.Count - 1];
 		for(int i = 1; i < data.Count; i ++){
-			var temp = data[i];
+			var row = data[i];
 			var mdata = new MessageData();
 			// Columns are role, voice file and text; a non-numeric role makes int.Parse throw.
-			mdata.roleIndex = int.Parse(temp[0]);
-			mdata.voFileName = temp[1];
-			mdata.voText = temp[2];
+			mdata.roleIndex = int.Parse(row[0]);
+			mdata.voFileName = row[1];
+			mdata.voText = row[2];
 			messageDatas[i-1] = mdata;
 		}
 	}
@@ -104,14 +104,14 @@ public class MessageView : MonoBehaviour{
         }
 	}
 
-	void AddNewMessage(int index, string text , string vofName){
+	void AddNewMessage(int roleIndex, string text , string voFileName){
 		var count = text.Length;
 		// Integer division estimates 22 characters per line: 45 characters gives 3 lines and a
 		// height of 82 + 30 = 112.
 		float lineCount = count/22 + 1;
 		float boxHeight = 82 + lineCount*10;
 		// Role 1 uses the sent bubble; every other role uses the received bubble.
-		string resPath = index == 1 ? "MessageSend" : "MessageRecieve";
+		string resPath = roleIndex == 1 ? "MessageSend" : "MessageRecieve";
 		var res = Resources.Load<Transform>(resPath);
 		Transform messageBox = Instantiate(res.transform);
 		messageBox.parent = _messageContent;
@@ -122,7 +122,7 @@ public class MessageView : MonoBehaviour{
 		boxTransform.sizeDelta = rectSize;
 		var box = messageBox.GetComponent<NewMessageBox>();
 		box.messageText.text = string.Empty;
-		float voTime = AudioManager.Instance.PlaySoundEffectWithCallBack(vofName, 1, 0.0f, () =>{
+		float voTime = AudioManager.Instance.PlaySoundEffectWithCallBack(voFileName, 1, 0.0f, () =>{
 			CheckMessageFinished();
 		});
 		// The text finishes typing at 80% of the voice length, before the voice ends.

@@ -20,7 +20,6 @@ public class PopPimplePopupController : BasePopUp {
 	/// Static, so this stays set for the rest of the session across popup instances.
 	/// </summary>
 	private static bool _isPlayHurtVoice=false;
-	private static System.Action ri;
 
 	private void Awake() {
 	}

@@ -8,12 +8,12 @@ public class TrashTriggerEnter : MonoBehaviour
 {
     public GameObject toolClip;
     public GameObject trashParent;
-    int num;
+    int caughtCount;
     public void OnTriggerEnter2D(Collider2D collision)
     {
         // Each piece counts once, since its collider is turned off here; the tenth catch runs this
         // block and then also the block below.
-        if (collision.tag == "Level1TrashObj"&&num!=10)
+        if (collision.tag == "Level1TrashObj"&&caughtCount!=10)
         {
             for (int i = 0; i < trashParent.transform.childCount; i++)
             {
@@ -23,7 +23,7 @@ public class TrashTriggerEnter : MonoBehaviour
             }
             collision.GetComponent<CircleCollider2D>().enabled = false;
             toolClip.transform.GetComponentInChildren<Bone2D.Armature>().animIndex = 0;
-            num++;
+            caughtCount++;
             GamePageManager.gamePageInstance.SetSounds(new string[] { "Vo/f_perfect", "Vo/f_good", "Vo/f_great" });
             GamePageManager.gamePageInstance.PlayRandomSound();
             collision.transform.DORotate(new Vector3(0, 0, -360), 0.5f, RotateMode.Fast);
@@ -38,7 +38,7 @@ public class TrashTriggerEnter : MonoBehaviour
           }
         // After the tenth piece every further piece is only flung into the bin; the tool returns
         // and the step ends once each one lands.
-        if (collision.tag=="Level1TrashObj"&&num==10)
+        if (collision.tag=="Level1TrashObj"&&caughtCount==10)
         {
             collision.transform.DORotate(new Vector3(0, 0, -360), 0.5f, RotateMode.Fast);
             collision.transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.5f);

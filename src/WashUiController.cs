@@ -35,18 +35,18 @@ public class WashUIController : MonoBehaviour
         m_SecondContent = secondBar.Find("ScrollBar/Viewport/Content") as RectTransform;
         firstBar.gameObject.SetActive(false);
         secondBar.gameObject.SetActive(false);
-        foreach (var VARIABLE in SecondIcons)
+        foreach (var item in SecondIcons)
         {
-            VARIABLE.gameObject.SetActive(false);
+            item.gameObject.SetActive(false);
         }
     }
 
 
     public void UnlockToolsAndDecoras()
     {
-        foreach (var VARIABLE in SecondIcons)
+        foreach (var item in SecondIcons)
         {
-            UnlockToolIcons(VARIABLE);
+            UnlockToolIcons(item);
         }
     }
 
@@ -55,9 +55,9 @@ public class WashUIController : MonoBehaviour
         if (icons)
         {
             var toolButton = icons.GetComponentsInChildren<ToolIconButton>(true);
-            foreach (var VARIABLE in toolButton)
+            foreach (var item in toolButton)
             {
-                VARIABLE.Unlock(false);
+                item.Unlock(false);
             }
         }
     }

@@ -9,7 +9,7 @@ public class Level6Tests
 
     static Level6Story Story => Object.FindObjectOfType<Level6Story>();
 
-    // Starts behind the lock, as the issue says; the lock's offer stays open.
+    // Starts behind the lock; the lock's offer stays open.
     static System.IO.StringWriter StartBehindLock()
     {
         var output = Fixture.Start("FinishPage");
